@@ -1,0 +1,11 @@
+namespace CaltaBex.Utilities.HttpClientCustomProvider;
+
+public class KeyApiHttpClient
+{
+    public HttpClient Client { get; }
+
+    public KeyApiHttpClient(HttpClient httpClient)
+    {
+        Client = httpClient;
+    }
+}
