@@ -34,8 +34,8 @@ public class TutorialDialog : ComponentBase
             content.AddAttribute(10, "ChildContent", (RenderFragment)(panels =>
             {
                 panels.OpenComponent<MudExpansionPanel>(11);
-                panels.AddAttribute(12, "IsExpanded", _saturdayShippingPromotionOpen);
-                panels.AddAttribute<bool>(13, "IsExpandedChanged", EventCallback.Factory.Create<bool>(this, value => _saturdayShippingPromotionOpen = value));
+                panels.AddAttribute(12, "Expanded", _saturdayShippingPromotionOpen);
+                panels.AddAttribute<bool>(13, "ExpandedChanged", EventCallback.Factory.Create<bool>(this, value => _saturdayShippingPromotionOpen = value));
                 panels.AddAttribute(14, "TitleContent", (RenderFragment)(title =>
                 {
                     title.OpenElement(15, "div");
@@ -53,8 +53,8 @@ public class TutorialDialog : ComponentBase
                 panels.CloseComponent();
 
                 panels.OpenComponent<MudExpansionPanel>(22);
-                panels.AddAttribute(23, "IsExpanded", _searchOpen);
-                panels.AddAttribute<bool>(24, "IsExpandedChanged", EventCallback.Factory.Create<bool>(this, value => _searchOpen = value));
+                panels.AddAttribute(23, "Expanded", _searchOpen);
+                panels.AddAttribute<bool>(24, "ExpandedChanged", EventCallback.Factory.Create<bool>(this, value => _searchOpen = value));
                 panels.AddAttribute(25, "TitleContent", (RenderFragment)(title =>
                 {
                     title.OpenElement(26, "div");
@@ -93,7 +93,7 @@ public class TutorialDialog : ComponentBase
             }
 
             StateHasChanged();
-            ExpansionPanel.UpdateAll();
+            ExpansionPanel.UpdateAllAsync();
         }
     }
 

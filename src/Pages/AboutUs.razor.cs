@@ -105,12 +105,12 @@ namespace CaltaBex.Pages
             builder.AddAttribute(3, "xs", 6);
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(item =>
             {
-                item.OpenComponent<MudList>(0);
+                item.OpenComponent<MudList<string>>(0);
                 item.AddAttribute(1, "ChildContent", (RenderFragment)(list =>
                 {
                     foreach (var statement in ComplianceStatements)
                     {
-                        list.OpenComponent<MudListItem>(0);
+                        list.OpenComponent<MudListItem<string>>(0);
                         list.AddAttribute(1, "Text", statement);
                         list.AddAttribute(2, "Icon", BulletIcon);
                         list.AddAttribute(3, "IconSize", Size.Small);

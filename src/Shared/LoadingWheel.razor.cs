@@ -1,9 +1,6 @@
 #nullable disable
 
 using Blazor.Analytics;
-using KeyHubShared;
-using KeyHubShared.Entities;
-using KeyHubShared.Enums;
 using CaltaBex.Classes;
 using CaltaBex.Pages;
 using CaltaBex.Utilities;

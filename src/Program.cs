@@ -1,0 +1,33 @@
+using CaltaBex;
+using CaltaBex.Classes;
+using CaltaBex.Utilities.HttpClientCustomProvider;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
+using MudBlazor.Services;
+using Serilog;
+
+Log.Logger = new LoggerConfiguration()
+    .WriteTo.Console()
+    .CreateLogger();
+
+var builder = WebAssemblyHostBuilder.CreateDefault(args);
+builder.RootComponents.Add<App>("#app");
+builder.RootComponents.Add<HeadOutlet>("head::after");
+
+var apiBaseAddress = new Uri(builder.Configuration["ApiBaseAddress"]!);
+
+builder.Services.AddMudServices();
+builder.Services.AddScoped<CustomAuthorizationMessageHandler>();
+builder.Services.AddHttpClient<AuthorizedKeyApiHttpClient>(client => client.BaseAddress = apiBaseAddress)
+    .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
+builder.Services.AddHttpClient<PublicClient>(client => client.BaseAddress = apiBaseAddress);
+builder.Services.AddScoped<PageRefreshService>();
+
+builder.Services.AddOidcAuthentication(options =>
+{
+    builder.Configuration.Bind("Oidc", options.ProviderOptions);
+    options.ProviderOptions.DefaultScopes.Add(builder.Configuration["Oidc:ApiScope"]!);
+    options.UserOptions.NameClaim = "emails";
+});
+
+await builder.Build().RunAsync();
