@@ -57,7 +57,7 @@ namespace CaltaBex.Dialogs
                     paper.AddAttribute(5, "ChildContent", (RenderFragment)(container =>
                     {
                         container.OpenComponent<MudGrid>(6);
-                        container.AddAttribute(7, "Spacing", 1);
+                        container.AddAttribute(7, "Spacing", 2);
                         container.AddAttribute(8, "Justify", Justify.FlexStart);
                         container.AddAttribute(9, "ChildContent", (RenderFragment)BuildItemLayout);
                         container.CloseComponent();

@@ -106,6 +106,8 @@ namespace CaltaBex.Pages
             builder.AddAttribute(4, "ChildContent", (RenderFragment)(item =>
             {
                 item.OpenComponent<MudList<string>>(0);
+                item.AddAttribute(0, "ReadOnly", true);
+                item.AddAttribute(0, "Padding", true);
                 item.AddAttribute(1, "ChildContent", (RenderFragment)(list =>
                 {
                     foreach (var statement in ComplianceStatements)

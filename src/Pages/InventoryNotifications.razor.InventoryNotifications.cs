@@ -85,8 +85,8 @@ namespace CaltaBex.Pages
 
             builder.OpenComponent<MudSwitch<bool>>(12);
             builder.AddAttribute(13, "Color", Color.Info);
-            builder.AddAttribute(14, "Checked", _showOlderNotifications);
-            builder.AddAttribute(15, "CheckedChanged", EventCallback.Factory.Create<bool>(this, value => _showOlderNotifications = value));
+            builder.AddAttribute(14, "Value", _showOlderNotifications);
+            builder.AddAttribute(15, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => _showOlderNotifications = value));
             builder.AddAttribute(16, "ChildContent", (RenderFragment)(b => b.AddContent(0, "Show Notifications Older than 30 days")));
             builder.CloseComponent();
 

@@ -186,7 +186,7 @@ namespace CaltaBex.Pages
         {
             if(item != null)
             {
-                var options = new DialogOptions {DisableBackdropClick = false, MaxWidth = MaxWidth.Medium};
+                var options = new DialogOptions {BackdropClick = true, MaxWidth = MaxWidth.Medium};
                 var parameters = new DialogParameters();
                 parameters.Add("Item", item);
                 parameters.Add("WebAppState", WebAppState);

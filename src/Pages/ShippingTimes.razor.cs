@@ -81,6 +81,8 @@ namespace CaltaBex.Pages
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(46, "\n    \n                    ");
                             __builder5.OpenComponent<MudBlazor.MudList<string>>(47);
+                            __builder5.AddAttribute(47, "ReadOnly", true);
+                            __builder5.AddAttribute(47, "Padding", true);
                             __builder5.AddAttribute(48, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) =>
                             {
                                 __builder6.OpenComponent<MudBlazor.MudListItem<string>>(49);
@@ -168,6 +170,8 @@ namespace CaltaBex.Pages
                             __builder5.CloseElement();
                             __builder5.AddMarkupContent(103, "\n    \n                    ");
                             __builder5.OpenComponent<MudBlazor.MudList<string>>(104);
+                            __builder5.AddAttribute(104, "ReadOnly", true);
+                            __builder5.AddAttribute(104, "Padding", true);
                             __builder5.AddAttribute(105, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) =>
                             {
                                 __builder6.OpenComponent<MudBlazor.MudListItem<string>>(106);

@@ -452,8 +452,8 @@ public partial class SignupForm : ComponentBase
         builder.OpenComponent<MudCheckBox<bool>>(0);
         builder.AddAttribute(1, "For", field);
         builder.AddAttribute(2, "Label", label);
-        builder.AddAttribute(3, "Checked", value);
-        builder.AddAttribute(4, "CheckedChanged", EventCallback.Factory.Create<bool>(this, setValue));
+        builder.AddAttribute(3, "Value", value);
+        builder.AddAttribute(4, "ValueChanged", EventCallback.Factory.Create<bool>(this, setValue));
         builder.CloseComponent();
         builder.CloseRegion();
     }

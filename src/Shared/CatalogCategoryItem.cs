@@ -49,7 +49,7 @@ namespace CaltaBex.Shared
                 tile.AddAttribute(10, "ChildContent", (RenderFragment)(button =>
                 {
                     button.OpenComponent<MudGrid>(11);
-                    button.AddAttribute(12, "Spacing", 1);
+                    button.AddAttribute(12, "Spacing", 2);
                     button.AddAttribute(13, "Justify", Justify.Center);
                     button.AddAttribute(14, "ChildContent", (RenderFragment)(grid =>
                     {

@@ -35,7 +35,7 @@ namespace CaltaBex.Shared
             {
                 DialogOptions options = new DialogOptions
                 {
-                    DisableBackdropClick = false,
+                    BackdropClick = true,
                     MaxWidth = MaxWidth.ExtraLarge
 
                 };

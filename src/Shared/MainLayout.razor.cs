@@ -49,7 +49,7 @@ public partial class MainLayout : LayoutComponentBase
 
 	private readonly MudTheme RenlaLixTheme = new()
 	{
-		Palette = new Palette()
+		PaletteLight = new PaletteLight()
 		{
 			Primary = "#106DB6",
 			Secondary = "#EF7C22",
