@@ -18,9 +18,9 @@ var apiBaseAddress = new Uri(builder.Configuration["ApiBaseAddress"]!);
 
 builder.Services.AddMudServices();
 builder.Services.AddScoped<CustomAuthorizationMessageHandler>();
-//builder.Services.AddHttpClient<AuthorizedKeyApiHttpClient>(client => client.BaseAddress = apiBaseAddress)
-//    .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
-//builder.Services.AddHttpClient<PublicClient>(client => client.BaseAddress = apiBaseAddress);
+builder.Services.AddHttpClient<AuthorizedKeyApiHttpClient>(client => client.BaseAddress = apiBaseAddress)
+    .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
+builder.Services.AddHttpClient<PublicClient>(client => client.BaseAddress = apiBaseAddress);
 builder.Services.AddScoped<PageRefreshService>();
 
 builder.Services.AddOidcAuthentication(options =>

@@ -1,4 +1,4 @@
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using MudBlazor;
 namespace CaltaBex.Classes
 {

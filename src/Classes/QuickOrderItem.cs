@@ -1,5 +1,5 @@
-using EltaVioShared.Classes;
-using EltaVioShared.Models;
+using KeyHubShared.Classes;
+using KeyHubShared.Models;
 
 namespace CaltaBex.Classes
 {

@@ -1,7 +1,6 @@
 using System.Net.Http.Json;
 using KeyHubShared.Classes;
 using KeyHubShared.Models;
-using CaltaBex.Models;
 using CaltaBex.Utilities.HttpClientCustomProvider;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;

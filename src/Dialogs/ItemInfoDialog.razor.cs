@@ -8,7 +8,7 @@
  */
 using System;
 using System.Globalization;
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using CaltaBex.Classes;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

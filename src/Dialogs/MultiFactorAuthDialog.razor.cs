@@ -1,4 +1,4 @@
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using CaltaBex.Classes;
 using CaltaBex.Utilities.HttpClientCustomProvider;
 using Microsoft.AspNetCore.Components;

@@ -1,6 +1,4 @@
-using CaltaBex.Models;
 using System.Net.Http.Json;
-using CaltaBex.Services;
 using CaltaBex.Shared;
 using CaltaBex.Utilities;
 using Microsoft.AspNetCore.Components;

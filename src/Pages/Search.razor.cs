@@ -3,7 +3,7 @@ using CaltaBex.Dialogs;
 using CaltaBex.Shared;
 using CaltaBex.Utilities.HttpClientCustomProvider;
 using MudBlazor;
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

@@ -1,6 +1,5 @@
 using KeyHubShared.Models;
 using KeyHubShared.Models.PayTrace;
-using KeyHubShared.Models.ValidationRules;
 using CaltaBex.Classes;
 using CaltaBex.Shared;
 using CaltaBex.Utilities.HttpClientCustomProvider;

@@ -8,13 +8,13 @@
  * items they also send an analytics event and a server tracking call. Notify creates one
  * back-in-stock notifier per login e-mail of the selected customer.
  */
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using Blazor.Analytics;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
-using EltaVioShared.Classes;
+using KeyHubShared.Classes;
 using Microsoft.JSInterop;
 using System.Text.Json;
 using CaltaBex.Utilities.HttpClientCustomProvider;

@@ -5,9 +5,6 @@
  */
 using System.Collections.Generic;
 using KeyHubShared.Models;
-using KeyHubShared.Api;
-using CaltaBex.Enums;
-using CaltaBex.Interfaces;
 using CaltaBex.Classes;
 
 using Microsoft.AspNetCore.Components;

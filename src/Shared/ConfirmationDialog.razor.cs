@@ -2,9 +2,6 @@
  * Yes/no dialog that shows ContentText: the filled button closes with Ok(true) while Cancel
  * dismisses, so the caller reads the choice from the result's Canceled flag.
  */
-using KeyHubShared.Api;
-using CaltaBex.Enums;
-using CaltaBex.Interfaces;
 
 using Microsoft.AspNetCore.Components;
 using MudBlazor;

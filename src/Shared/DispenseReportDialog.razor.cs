@@ -3,15 +3,10 @@
  * caller sets.
  */
 using KeyHubShared.Models;
-using KeyHubShared.Api;
-using CaltaBex.Enums;
-using CaltaBex.Interfaces;
 using CaltaBex.Classes;
 
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
-using static MudBlazor.CategoryTypes;
-using static CaltaBex.Enums.Enums;
 
 namespace CaltaBex.Shared
 {

@@ -2,7 +2,7 @@
  * Holds the card's inputs: the item to render, whether it is suggested or featured (passed on to
  * the add-to-cart button), and whether a daily limit applies.
  */
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Primitives;
 

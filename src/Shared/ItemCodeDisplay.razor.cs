@@ -3,7 +3,7 @@
  * item details dialog. The _isItemViewOpen flag, toggled by the mouse handlers, drives the
  * popover; the click hands the item and app state to the dialog.
  */
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 

@@ -5,7 +5,7 @@
  * own, so any mix of badges can appear, always in this order, and Item must be set before
  * rendering.
  */
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using Microsoft.AspNetCore.Components;
 
 using MudBlazor;

@@ -3,7 +3,6 @@ using CaltaBex.Utilities.HttpClientCustomProvider;
 using KeyHubShared.Classes;
 using KeyHubShared.Interfaces;
 using KeyHubShared.Models;
-using KeyHubShared.Utilities.Interfaces;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;

@@ -9,8 +9,6 @@
 
 using Blazor.Analytics;
 using KeyHubShared;
-using KeyHubShared.Entities;
-using KeyHubShared.Enums;
 using CaltaBex.Classes;
 using CaltaBex.Pages;
 using CaltaBex.Utilities;

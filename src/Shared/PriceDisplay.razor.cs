@@ -2,7 +2,7 @@
  * Shows an item's price in a paragraph. When the item is on sale at a lower price, DiscountMarkup1
  * is crossed out with a red tilted bar and SalePrice follows it.
  */
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 
 using Microsoft.AspNetCore.Components;
 

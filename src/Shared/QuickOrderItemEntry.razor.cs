@@ -5,7 +5,7 @@
  * value onto the current item, and each lookup copies it again, so a quantity typed before the
  * code carries over.
  */
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using CaltaBex.Classes;
 using CaltaBex.Utilities;
 using Microsoft.AspNetCore.Components;

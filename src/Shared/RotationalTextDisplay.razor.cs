@@ -4,7 +4,7 @@
  * tick finds the displayed message's position by comparing its HTML and shows the following one,
  * wrapping to the first.
  */
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 using CaltaBex.Classes;
 using CaltaBex.Utilities;
 using Microsoft.AspNetCore.Components;

@@ -6,7 +6,7 @@
  * Ok(true), so the opener can tell the two choices apart from the DialogResult. Cart, Cart.Items
  * and the cascaded dialog instance must all be set before rendering or clicking.
  */
-using EltaVioShared.Models;
+using KeyHubShared.Models;
 
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;

@@ -1,6 +1,6 @@
-using EltaVioShared.Classes;
-using EltaVioShared.Models;
-using EltaVioShared.Models.PayTrace;
+using KeyHubShared.Classes;
+using KeyHubShared.Models;
+using KeyHubShared.Models.PayTrace;
 using Serilog;
 using Serilog.Context;
 using System.Net;

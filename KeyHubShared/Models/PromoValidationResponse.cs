@@ -1,0 +1,7 @@
+namespace KeyHubShared.Models;
+
+public class PromoValidationResponse
+{
+    public string PromoCode { get; set; }
+    public decimal DiscountAmount { get; set; }
+}

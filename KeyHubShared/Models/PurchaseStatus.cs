@@ -1,0 +1,9 @@
+namespace KeyHubShared.Models;
+
+public enum PurchaseStatus
+{
+    None = 0,
+    Added,
+    Adjusted,
+    Rejected
+}
