@@ -20,7 +20,7 @@ public class ShoppingCartChangedDialog : ComponentBase
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         builder.OpenComponent<MudBlazor.MudDialog>(0);
-        builder.AddAttribute(1, "DisableSidePadding", true);
+        builder.AddAttribute(1, "Gutters", false);
         builder.AddAttribute(2, "DialogContent", (RenderFragment)(content =>
         {
             content.OpenComponent<MudContainer>(3);
