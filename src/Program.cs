@@ -1,6 +1,9 @@
 using CaltaBex;
 using CaltaBex.Classes;
+using Blazor.Analytics;
 using CaltaBex.Utilities.HttpClientCustomProvider;
+using KeyHubShared.Classes;
+using KeyHubShared.Interfaces;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using MudBlazor.Services;
@@ -22,6 +25,10 @@ builder.Services.AddHttpClient<AuthorizedKeyApiHttpClient>(client => client.Base
     .AddHttpMessageHandler<CustomAuthorizationMessageHandler>();
 builder.Services.AddHttpClient<PublicClient>(client => client.BaseAddress = apiBaseAddress);
 builder.Services.AddScoped<PageRefreshService>();
+builder.Services.AddScoped<LocalStorageAccessor>();
+builder.Services.AddScoped<MultiFactorAuthHandler>();
+builder.Services.AddScoped<IHelper, Helper>();
+builder.Services.AddAnalytics();
 
 builder.Services.AddOidcAuthentication(options =>
 {

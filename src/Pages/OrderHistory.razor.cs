@@ -45,19 +45,19 @@ namespace CaltaBex.Pages
                 switch (StartTab)
                 {
                     case nameof(TabPanelItems.OrderHistory):
-                        tabs.ActivatePanel(index: (int)TabPanelItems.OrderHistory, fireEvent: false);
+                        tabs.ActivatePanel(index: (int)TabPanelItems.OrderHistory);
                         break;
                     case nameof(TabPanelItems.DrugTracing):
-                        tabs.ActivatePanel(index: (int)TabPanelItems.DrugTracing, fireEvent: false);
+                        tabs.ActivatePanel(index: (int)TabPanelItems.DrugTracing);
                         break;
                     case nameof(TabPanelItems.Payment):
-                        tabs.ActivatePanel(index: (int)TabPanelItems.Payment, fireEvent: false);
+                        tabs.ActivatePanel(index: (int)TabPanelItems.Payment);
                         break;
                     case nameof(TabPanelItems.OpenOrders):
-                        tabs.ActivatePanel(index: (int)TabPanelItems.OpenOrders, fireEvent: false);
+                        tabs.ActivatePanel(index: (int)TabPanelItems.OpenOrders);
                         break;
                     default:
-                        tabs.ActivatePanel(index: (int)TabPanelItems.DrugTracing, fireEvent: false);
+                        tabs.ActivatePanel(index: (int)TabPanelItems.DrugTracing);
                         break;
                 }
 

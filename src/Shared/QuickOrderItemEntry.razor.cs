@@ -18,7 +18,7 @@ public partial class QuickOrderItemEntry
 
     [Parameter] public QuickOrderItem Item { get; set; }
 
-    [Inject] public HttpClientCustomProvider.AuthorizedKeyApiHttpClient HttpClient { get; set; }
+    [Inject] public Utilities.HttpClientCustomProvider.AuthorizedKeyApiHttpClient HttpClient { get; set; }
     /// <summary>
     /// Bound to the quantity field and starts at 1, matching its placeholder.
     /// </summary>

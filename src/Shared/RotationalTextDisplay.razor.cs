@@ -17,7 +17,7 @@ public partial class RotationalTextDisplay
 {
     [CascadingParameter]
     public WebAppState WebAppState { get; set; }
-    [Inject] HttpClientCustomProvider.AuthorizedKeyApiHttpClient HttpClient { get; set; }
+    [Inject] Utilities.HttpClientCustomProvider.AuthorizedKeyApiHttpClient HttpClient { get; set; }
     Timer timer = new Timer();
     List<MarketingMessage> _rotationalMessages = new List<MarketingMessage>();
     string _displayingMessage = "";
