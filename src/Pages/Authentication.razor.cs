@@ -14,6 +14,8 @@ namespace CaltaBex.Pages
         IWebAssemblyHostEnvironment? HostEnvironment { get; set; }
         [Inject]
         SignOutSessionStateManager SignOutManager { get; set; }
+        [Inject]
+        IConfiguration Configuration { get; set; }
 
         [Parameter]
         public string? Action { get; set; }
@@ -50,11 +52,7 @@ namespace CaltaBex.Pages
             }
 
             NavigationManager.NavigateTo(
-                "https://your-tenant.b2clogin.com" +
-                "/your-tenant.onmicrosoft.com" +
-                "/b2c_1_signin" +
-                "/oauth2/v2.0" +
-                "/logout?post_logout_redirect_uri=" +
+                Configuration["LogoutAddress"] + "?post_logout_redirect_uri=" +
                 hostUrl, true);
         }
     }
