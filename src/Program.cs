@@ -6,6 +6,7 @@ using KeyHubShared.Classes;
 using KeyHubShared.Interfaces;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
+using Microsoft.JSInterop;
 using MudBlazor.Services;
 using Serilog;
 
@@ -37,4 +38,7 @@ builder.Services.AddOidcAuthentication(options =>
     options.UserOptions.NameClaim = "emails";
 });
 
-await builder.Build().RunAsync();
+var host = builder.Build();
+// ProtectJSSetup (wwwroot/js/site.js) loads PayTrace's protect.js from the address that the settings name.
+await host.Services.GetRequiredService<IJSRuntime>().InvokeVoidAsync("SetProtectJSAddress", builder.Configuration["ProtectJSAddress"]);
+await host.RunAsync();

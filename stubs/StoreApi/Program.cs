@@ -18,6 +18,7 @@ builder.Services.AddCors(options => options.AddDefaultPolicy(policy => policy
     .AllowCredentials()
     .AllowAnyHeader()
     .AllowAnyMethod()));
+builder.Services.AddSingleton<IPaymentGateway, DecliningPaymentGateway>();
 
 var app = builder.Build();
 
@@ -26,6 +27,7 @@ app.UseStaticFiles();
 
 app.MapSignIn(storefrontOrigins);
 // The store API routes (Customer, Item, ShoppingCart, Invoice, Payment, ...) are mapped here, each group from its own file.
+app.MapPayTraceRoutes();
 
 app.Run();
 
