@@ -19,6 +19,8 @@ builder.Services.AddCors(options => options.AddDefaultPolicy(policy => policy
     .AllowAnyHeader()
     .AllowAnyMethod()));
 
+builder.Services.AddSingleton<StoreData>();
+
 var app = builder.Build();
 
 app.UseCors();
@@ -26,6 +28,8 @@ app.UseStaticFiles();
 
 app.MapSignIn(storefrontOrigins);
 // The store API routes (Customer, Item, ShoppingCart, Invoice, Payment, ...) are mapped here, each group from its own file.
+app.MapCustomerRoutes();
+app.MapMultiFactorAuthRoutes();
 
 app.Run();
 
