@@ -1,7 +1,8 @@
 /*
  * Stands in for the store API server's Customer routes, which can't be had here: the web login and
- * its customers, last-login stamps, the tutorial popup flag, marketing messages and the e-mails of a
- * customer's logins, over StoreData.
+ * its customers, last-login stamps, the tutorial popup flag, marketing messages, the e-mails of a
+ * customer's logins, the purchase check (CanPurchase: stock, daily limit less today's orders, the
+ * item types the customer may buy) and the search-term log, over StoreData.
  */
 using KeyHubShared.Models;
 using Serilog;
@@ -10,6 +11,8 @@ namespace StoreApi;
 
 public static class CustomerRoutes
 {
+    private const string UpdateCommand = "UPDATE";
+
     public static void MapCustomerRoutes(this WebApplication app)
     {
         var customer = app.MapGroup("/Customer");
@@ -111,5 +114,111 @@ public static class CustomerRoutes
                     .ToList());
             }
         });
+
+        // Adding: QtyAdding comes on top of what the customer's carts hold; with Command UPDATE it is the new quantity.
+        // CartID comes empty while the item's cart does not exist yet.
+        customer.MapGet("CanPurchase", (StoreData store, string? itemCode, string? customerNo, int qtyAdding, string? cartID, string? command) =>
+        {
+            lock (store.Sync)
+            {
+                var found = store.Customer(customerNo);
+                var item = store.Item(itemCode);
+                if (found == null || item == null)
+                {
+                    return Results.NotFound();
+                }
+
+                return Results.Ok(CanPurchase(store, found, item, qtyAdding, int.TryParse(cartID, out var id) ? id : null, command != UpdateCommand));
+            }
+        });
+
+        // Checking carts: each QtyAdding is the quantity its cart holds.
+        customer.MapPost("CanPurchase", (StoreData store, List<CanPurchaseRequest> requests) =>
+        {
+            lock (store.Sync)
+            {
+                var responses = new List<CanPurchaseResponse>();
+                foreach (var request in requests)
+                {
+                    var found = store.Customer(request.CustomerNo);
+                    if (found == null)
+                    {
+                        return Results.NotFound();
+                    }
+
+                    var item = store.Item(request.ItemCode);
+                    responses.Add(item != null
+                        ? CanPurchase(store, found, item, request.QtyAdding, request.CartID, false)
+                        : new CanPurchaseResponse
+                        {
+                            ItemCode = request.ItemCode, CartID = request.CartID ?? 0, QuantityRequested = request.QtyAdding,
+                            RejectionReasons = { "Item Is No Longer Available" }
+                        });
+                }
+                return Results.Ok(responses);
+            }
+        });
+
+        customer.MapPost("LogKeyStoreSearchTerm", (StoreData store, string? searchTerm, string? customerNo) =>
+        {
+            lock (store.Sync)
+            {
+                store.SearchTerms.Add(new LoggedSearchTerm(customerNo ?? "", searchTerm ?? "", StoreData.Now));
+                Log.Information("Store API stand-in: {Customer} searched for {SearchTerm}", customerNo, searchTerm);
+                return Results.Ok();
+            }
+        });
     }
+
+    /// <summary>
+    /// Refused for an item type the customer may not buy, a call-rep item, no stock or a quantity below 1;
+    /// otherwise allowed up to the stock and the daily limit less today's orders, less what the carts hold
+    /// when adding. The last reason is the one that decided.
+    /// </summary>
+    private static CanPurchaseResponse CanPurchase(StoreData store, StoreCustomer customer, StoreItem item, int quantity, int? cartId, bool adding)
+    {
+        var response = new CanPurchaseResponse { ItemCode = item.ItemCode, CartID = cartId ?? 0, QuantityRequested = quantity };
+        var webItem = store.ToWebItem(item, customer.PriceLevel);
+        var rejection =
+            !customer.CanViewWebProducts ? "Web Ordering Is Not Enabled For This Account" :
+            !store.ToWebCustomer(customer).AllowedItemType(webItem).Valid ? ItemTypeRejection(customer, item) :
+            item.IsCallRep ? "Please Call Your Sales Representative To Purchase This Item" :
+            item.QuantityAvailable <= 0 ? "Out Of Stock" :
+            quantity <= 0 ? "Quantity Must Be Above 0" :
+            null;
+        if (rejection != null)
+        {
+            response.RejectionReasons.Add(rejection);
+            return response;
+        }
+
+        var inCart = adding
+            ? store.Carts.Where(c => c.CustomerNo == customer.CustomerNo).SelectMany(c => c.Lines).Where(l => l.ItemCode == item.ItemCode).Sum(l => l.Quantity)
+            : 0;
+        var boughtToday = store.BoughtToday(customer.CustomerNo, item.ItemCode);
+        var reasons = new List<string>();
+        var allowed = quantity;
+        if (item.QuantityAvailable - inCart < allowed)
+        {
+            allowed = Math.Max(0, item.QuantityAvailable - inCart);
+            reasons.Add($"Only {item.QuantityAvailable} Available");
+        }
+        if (item.DailyLimit - boughtToday - inCart < allowed)
+        {
+            allowed = Math.Max(0, item.DailyLimit - boughtToday - inCart);
+            reasons.Add($"Daily Limit Of {item.DailyLimit} ({boughtToday} Already Ordered Today)");
+        }
+
+        response.Allowed = allowed > 0;
+        response.QuantityAllowed = allowed;
+        (response.Allowed ? response.AdjustmentReasons : response.RejectionReasons).AddRange(reasons);
+        return response;
+    }
+
+    private static string ItemTypeRejection(StoreCustomer customer, StoreItem item) =>
+        (item.DEASchedule == 2 ? customer.CanPurchaseC2 : customer.CanPurchaseC3To5)
+            ? "No Current Dispense Report On File"
+            : item.DEASchedule == 2
+                ? "Account Is Not Approved For Schedule II Controlled Substances"
+                : "Account Is Not Approved For Schedule III-V Controlled Substances";
 }

@@ -30,6 +30,9 @@ app.MapSignIn(storefrontOrigins);
 // The store API routes (Customer, Item, ShoppingCart, Invoice, Payment, ...) are mapped here, each group from its own file.
 app.MapCustomerRoutes();
 app.MapMultiFactorAuthRoutes();
+app.MapItemRoutes();
+app.MapShoppingCartRoutes();
+app.MapFavoriteStoreItemRoutes();
 
 app.Run();
 
