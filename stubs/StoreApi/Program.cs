@@ -20,6 +20,8 @@ builder.Services.AddCors(options => options.AddDefaultPolicy(policy => policy
     .AllowAnyMethod()));
 builder.Services.AddSingleton<IPaymentGateway, DecliningPaymentGateway>();
 
+builder.Services.AddSingleton<StoreData>();
+
 var app = builder.Build();
 
 app.UseCors();
@@ -27,6 +29,11 @@ app.UseStaticFiles();
 
 app.MapSignIn(storefrontOrigins);
 // The store API routes (Customer, Item, ShoppingCart, Invoice, Payment, ...) are mapped here, each group from its own file.
+app.MapCustomerRoutes();
+app.MapMultiFactorAuthRoutes();
+app.MapItemRoutes();
+app.MapShoppingCartRoutes();
+app.MapFavoriteStoreItemRoutes();
 app.MapPayTraceRoutes();
 
 app.Run();
