@@ -14,6 +14,7 @@ until curl -ksf https://localhost:44365/.well-known/openid-configuration >/dev/n
     sleep 1
 done
 echo "Open https://localhost:44370"
-# Seeded sign-in e-mails: printed here from the stand-in's seed file once it has one.
-echo "Sign-in e-mails: as the store API stand-in logged above"
+# The seeded sign-in e-mails: the "email" fields of the seed's webLogins list (one login a line).
+emails=$(awk '/"webLogins"/,/\]/' stubs/StoreApi/seed.json | grep -o '"email": *"[^"]*"' | cut -d'"' -f4 | paste -sd, - | sed 's/,/, /g')
+echo "Sign-in e-mails: $emails (the multi-factor code appears in the store API stand-in's log)"
 dotnet run --no-build --project src/CaltaBex.csproj --launch-profile CaltaBex

@@ -2,8 +2,12 @@
  * Stands in for the store API server's Customer routes, which can't be had here: the web login and
  * its customers, last-login stamps, the tutorial popup flag, marketing messages, the e-mails of a
  * customer's logins, the purchase check (CanPurchase: stock, daily limit less today's orders, the
- * item types the customer may buy) and the search-term log, over StoreData.
+ * item types the customer may buy), the search-term log, the open sales orders, the credit check
+ * (open balance plus the amount against the credit limit) and the signup application, which is kept
+ * and, like its e-mail, printed on the console, over StoreData.
  */
+using System.Text;
+using System.Text.Json;
 using KeyHubShared.Models;
 using Serilog;
 
@@ -12,6 +16,7 @@ namespace StoreApi;
 public static class CustomerRoutes
 {
     private const string UpdateCommand = "UPDATE";
+    private const string NewCustomerApplicationsEmail = "accounts.receivable@supplier.example";
 
     public static void MapCustomerRoutes(this WebApplication app)
     {
@@ -156,6 +161,70 @@ public static class CustomerRoutes
                         });
                 }
                 return Results.Ok(responses);
+            }
+        });
+
+        // Lines at today's price for the price file.
+        customer.MapGet("GetOpenOrdersForCustomerForKeyStore", (StoreData store, string? customerNo, string? priceFile) =>
+        {
+            lock (store.Sync)
+            {
+                var found = store.Customer(customerNo);
+                if (found == null)
+                {
+                    return Results.NotFound();
+                }
+
+                var level = string.IsNullOrWhiteSpace(priceFile) ? found.PriceLevel : priceFile;
+                return Results.Ok(store.Orders.Where(o => o.CustomerNo == found.CustomerNo)
+                    .OrderByDescending(o => o.OrderDate).Select(o => store.ToSalesOrder(o, level)).ToList());
+            }
+        });
+
+        // "true" when the customer's open balance plus the amount passes the credit limit.
+        customer.MapGet("WillPutOverCreditLimit", (StoreData store, string? customerNo, decimal cartAmount) =>
+        {
+            lock (store.Sync)
+            {
+                var found = store.Customer(customerNo);
+                if (found == null)
+                {
+                    return Results.NotFound();
+                }
+
+                var openBalance = store.Invoices.Where(i => i.CustomerNo == found.CustomerNo).Sum(i => i.Balance);
+                return Results.Text(openBalance + cartAmount > found.CreditLimit ? "true" : "false");
+            }
+        });
+
+        customer.MapPost("AddNewCustomerToProcess", (StoreData store, SignupInfo application) =>
+        {
+            lock (store.Sync)
+            {
+                store.Applications.Add(application);
+                Log.Information("Store API stand-in: new customer application received:\n{Application}",
+                    JsonSerializer.Serialize(application, new JsonSerializerOptions { WriteIndented = true }));
+                return Results.Ok();
+            }
+        });
+
+        // customerInfo is the e-mail body in base64, unescaped in the query (so a '+' arrives as a space).
+        customer.MapPost("SendNewCustomerApplicationEmail", (StoreData store, string? customerInfo) =>
+        {
+            byte[] body;
+            try
+            {
+                body = Convert.FromBase64String((customerInfo ?? "").Replace(' ', '+'));
+            }
+            catch (FormatException)
+            {
+                return Results.BadRequest("customerInfo is not base64");
+            }
+
+            lock (store.Sync)
+            {
+                store.SendEmail(NewCustomerApplicationsEmail, "New Customer Application", Encoding.UTF8.GetString(body));
+                return Results.Ok();
             }
         });
 

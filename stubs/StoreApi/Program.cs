@@ -33,6 +33,8 @@ app.MapMultiFactorAuthRoutes();
 app.MapItemRoutes();
 app.MapShoppingCartRoutes();
 app.MapFavoriteStoreItemRoutes();
+app.MapInvoiceRoutes();
+app.MapStockNotifierRoutes();
 
 app.Run();
 
