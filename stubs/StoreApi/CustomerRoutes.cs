@@ -232,8 +232,14 @@ public static class CustomerRoutes
         {
             lock (store.Sync)
             {
-                store.SearchTerms.Add(new LoggedSearchTerm(customerNo ?? "", searchTerm ?? "", StoreData.Now));
-                Log.Information("Store API stand-in: {Customer} searched for {SearchTerm}", customerNo, searchTerm);
+                var found = store.Customer(customerNo);
+                if (found == null)
+                {
+                    return Results.NotFound();
+                }
+
+                store.SearchTerms.Add(new LoggedSearchTerm(found.CustomerNo, searchTerm ?? "", StoreData.Now));
+                Log.Information("Store API stand-in: {Customer} searched for {SearchTerm}", found.CustomerNo, searchTerm);
                 return Results.Ok();
             }
         });
