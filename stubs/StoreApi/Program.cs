@@ -34,6 +34,8 @@ app.MapMultiFactorAuthRoutes();
 app.MapItemRoutes();
 app.MapShoppingCartRoutes();
 app.MapFavoriteStoreItemRoutes();
+app.MapInvoiceRoutes();
+app.MapStockNotifierRoutes();
 app.MapPayTraceRoutes();
 
 app.Run();
