@@ -1,6 +1,7 @@
 using CaltaBex.Dialogs;
 using CaltaBex.Utilities.HttpClientCustomProvider;
 using KeyHubShared.Models;
+using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using Serilog;
 
@@ -16,16 +17,20 @@ public class MultiFactorAuthHandler
     private readonly AuthorizedKeyApiHttpClient _httpClient;
     private readonly LocalStorageAccessor _localStorageAccessor;
     private readonly IDialogService _dialogService;
+    private readonly NavigationManager _navigation;
 
-    public MultiFactorAuthHandler(AuthorizedKeyApiHttpClient httpClient, LocalStorageAccessor localStorageAccessor, IDialogService dialogService)
+    public MultiFactorAuthHandler(AuthorizedKeyApiHttpClient httpClient, LocalStorageAccessor localStorageAccessor, IDialogService dialogService,
+        NavigationManager navigation)
     {
         _httpClient = httpClient;
         _localStorageAccessor = localStorageAccessor;
         _dialogService = dialogService;
+        _navigation = navigation;
     }
 
     /// <summary>
-    /// Sets LoggedInUser.IsAuthorized once the stored hash or an entered code is valid.
+    /// Sets LoggedInUser.IsAuthorized once the stored hash or an entered code is valid, and then, as
+    /// MultiFactorAuthDialog does for a code, opens the current page again for the authorized user.
     /// </summary>
     public async Task AuthorizeUser(WebLogin loggedInUser)
     {
@@ -36,6 +41,7 @@ public class MultiFactorAuthHandler
             if (response is { Valid: true })
             {
                 loggedInUser.IsAuthorized = true;
+                _navigation.NavigateTo("reload?returnUrl=" + Uri.EscapeDataString(_navigation.Uri), false);
                 return;
             }
         }

@@ -57,7 +57,14 @@ public class WebAppState
     public void SendSnackbarNotification(string message, Severity severity, string itemCode, bool requireInteraction) =>
         _snackbar.Add(message, severity, options => options.RequireInteraction = requireInteraction, itemCode);
 
-    public void RefreshLayout() => _mainLayout.Refresh();
+    /// <summary>Raised when the layout redraws, for the parts of it that the state feeds (the nav bar).</summary>
+    public event Action OnLayoutRefresh;
+
+    public void RefreshLayout()
+    {
+        _mainLayout.Refresh();
+        OnLayoutRefresh?.Invoke();
+    }
 
     public async Task ReloadPage() => await _jsRuntime.InvokeVoidAsync("location.reload");
 

@@ -10,6 +10,8 @@ public partial class NavBar
     [CascadingParameter] public WebAppState WebAppState { get; set; }
     [Inject] private NavigationManager NavigationManager { get; set; }
 
+    protected override void OnInitialized() => WebAppState.OnLayoutRefresh += () => InvokeAsync(StateHasChanged);
+
     private int CartItemCount => WebAppState.ShoppingCartContainer.ShoppingCarts.Sum(cart => cart.Items.Count);
 
     /// <summary>A picked item opens by its item code; the "See All Searches For" row searches its term.</summary>

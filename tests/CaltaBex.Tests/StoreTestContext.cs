@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor.Services;
+using StoreApi;
 
 namespace CaltaBex.Tests;
 
@@ -26,6 +27,7 @@ public abstract class StoreTestContext : BunitContext
     protected StoreTestContext()
     {
         var client = Store.CreateClient();
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddMudServices();
         Services.AddSingleton(new AuthorizedKeyApiHttpClient(client));
@@ -45,6 +47,28 @@ public abstract class StoreTestContext : BunitContext
     {
         Authorization.SetAuthorized(email);
         Authorization.SetClaims(new Claim("emails", email));
+    }
+
+    /// <summary>
+    /// Signs the e-mail in with a hash in local storage that the stand-in accepts, as a browser that passed the
+    /// multi-factor check before has, so the check lets the user in without the code dialog.
+    /// </summary>
+    protected void SignInWithStoredHash(string email)
+    {
+        SignIn(email);
+        var storeData = Store.Services.GetRequiredService<StoreData>();
+        var hash = Guid.NewGuid().ToString("N");
+        storeData.AuthHashes.GetOrAdd(email, _ => new()).TryAdd(hash, true);
+        LocalStorage.Setup<string>("get", "AccessKey").SetResult(hash);
+    }
+
+    protected BunitJSModuleInterop LocalStorage => JSInterop.SetupModule("./js/LocalStorageAccessor.js");
+
+    /// <summary>Renders the whole app (App.razor's router, MainLayout, the page) at the address.</summary>
+    protected IRenderedComponent<App> RenderApp(string address = "/")
+    {
+        Navigation.NavigateTo(address);
+        return Render<App>();
     }
 
     /// <summary>Renders the page in MainLayout, as the router does.</summary>
