@@ -240,7 +240,7 @@ namespace CaltaBex.Pages
                 if (string.IsNullOrWhiteSpace(cart.CannotDoSaturdayShippingReason))
                 {
                     var creditCheck = await HttpClient.WillPutOverCreditLimit(WebAppState.SelectedCustomer.CustomerNo, cart.Total - cart.Discount);
-                    if (creditCheck == "TRUE")
+                    if (bool.TryParse(creditCheck, out var overCreditLimit) && overCreditLimit)
                     {
                         cart.CannotDoSaturdayShippingReason = "This Order Would Put The Account Over Its Credit Limit";
                     }
