@@ -389,11 +389,11 @@ public partial class SignupForm : ComponentBase
     private void AddSignature(RenderTreeBuilder builder, int sequence)
     {
         AddGrid(builder, sequence, Justify.Center, grid =>
-            AddItem(grid, 0, 12, item => AddCard(item, 0, null, card => AddGrid(card, 0, Justify.Center, fields =>
+            AddItem(grid, 0, 12, item => AddForm(item, 0, false, form => AddCard(form, 0, null, card => AddGrid(card, 0, Justify.Center, fields =>
             {
                 AddItem(fields, 0, 8, field => AddTextField(field, 0, () => authorizedSigner, "Authorized Signer", null, authorizedSigner, value => authorizedSigner = value));
                 AddItem(fields, 1, 4, field => AddDateField(field, 0, () => _model.DateSubmitted, "Date", _model.DateSubmitted, value => _model.DateSubmitted = value));
-            }))));
+            })))));
     }
 
     private void AddForm(RenderTreeBuilder builder, int sequence, bool submitOnValid, RenderFragment content)

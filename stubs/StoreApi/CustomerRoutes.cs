@@ -208,13 +208,13 @@ public static class CustomerRoutes
             }
         });
 
-        // customerInfo is the e-mail body in base64, unescaped in the query (so a '+' arrives as a space).
+        // customerInfo is the e-mail body in base64; a '+' the caller leaves unescaped arrives as a space and spoils it.
         customer.MapPost("SendNewCustomerApplicationEmail", (StoreData store, string? customerInfo) =>
         {
             byte[] body;
             try
             {
-                body = Convert.FromBase64String((customerInfo ?? "").Replace(' ', '+'));
+                body = Convert.FromBase64String(customerInfo ?? "");
             }
             catch (FormatException)
             {
