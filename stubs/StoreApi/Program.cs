@@ -18,6 +18,7 @@ builder.Services.AddCors(options => options.AddDefaultPolicy(policy => policy
     .AllowCredentials()
     .AllowAnyHeader()
     .AllowAnyMethod()));
+builder.Services.AddSingleton<IPaymentGateway, DecliningPaymentGateway>();
 
 builder.Services.AddSingleton<StoreData>();
 
@@ -35,6 +36,7 @@ app.MapShoppingCartRoutes();
 app.MapFavoriteStoreItemRoutes();
 app.MapInvoiceRoutes();
 app.MapStockNotifierRoutes();
+app.MapPayTraceRoutes();
 
 app.Run();
 
