@@ -40,9 +40,10 @@ namespace CaltaBex.Pages
         }
         protected override async Task OnAfterRenderAsync(bool firstRender)
         {
-            if (tabs != null && !string.IsNullOrWhiteSpace(StartTab) && firstRender)
+            if (tabs != null && !_tabsStarted)
             {
-                switch (StartTab)
+                _tabsStarted = true;
+                switch (StartTab ?? nameof(TabPanelItems.OrderHistory))
                 {
                     case nameof(TabPanelItems.OrderHistory):
                         tabs.ActivatePanel(index: (int)TabPanelItems.OrderHistory);
@@ -82,6 +83,7 @@ namespace CaltaBex.Pages
         private List<SalesOrder> _openSalesOrders = new();
         private readonly Dictionary<string, bool> _showOpenOrderDetails = new();
         private bool _showPaymentPopup;
+        private bool _tabsStarted;
         private const string DownloadIcon = "<g><rect fill=\"none\" height=\"24\" width=\"24\"/></g><g><path d=\"M5,20h14v-2H5V20z M19,9h-4V3H9v6H5l7,7L19,9z\"/></g>";
         private enum TabPanelItems
         {

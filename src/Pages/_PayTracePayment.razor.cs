@@ -184,6 +184,7 @@ namespace CaltaBex.Pages{
         public async Task ProtectJSSubmitError(List<ProtectJSValidationResponseReason> errors)
         {
             _protectJSValidationErrors = errors;
+            _submitDisabled = false;
             StateHasChanged();
         }
 
@@ -194,6 +195,7 @@ namespace CaltaBex.Pages{
             _protectJSValidationErrors = new List<ProtectJSValidationResponseReason>{
                 new ProtectJSValidationResponseReason(){ description = "Unknown Error" }
             };
+            _submitDisabled = false;
             StateHasChanged();
         }
 
