@@ -2,7 +2,7 @@
  * Stands in for PayTrace, the card and ACH billing service behind the store API server's Payment routes,
  * which can't be had here. It hands out a random OAuth token and ProtectJS client key and answers unpaid:
  * the registered DecliningPaymentGateway declines every card and ACH transaction with a status message.
- * Only test code may register a gateway that approves. The success e-mail is printed on the console.
+ * Only test code may register a gateway that approves. The success e-mail is kept and printed (StoreData.SendEmail).
  */
 using System.Globalization;
 using System.Security.Cryptography;
@@ -51,10 +51,13 @@ public static class PayTraceRoutes
             return new CheckResponse { success = success, status_message = message };
         });
 
-        payment.MapGet("SendSuccessfulTransactionEmail", (string customerNo, string arDivisionNo, string invoiceList) =>
+        payment.MapGet("SendSuccessfulTransactionEmail", (StoreData store, string customerNo, string arDivisionNo, string invoiceList) =>
         {
-            Log.Information("E-mail: payment received from customer {CustomerNo} (AR division {ARDivisionNo}) for invoices {InvoiceList}",
-                customerNo, arDivisionNo, invoiceList);
+            lock (store.Sync)
+            {
+                store.SendEmail(customerNo, "Payment received",
+                    $"Payment received from customer {customerNo} (AR division {arDivisionNo}) for invoices {invoiceList}.");
+            }
             return Results.Ok();
         });
     }

@@ -2,7 +2,8 @@
  * Stands in for PayTrace's protect.js (https://protect.paytrace.com/js/protect.min.js), which can't be
  * used here. It defines the global PTPayment with the calls the storefront makes: setup draws plain card
  * fields (number, expiration month and year, CSC) into #pt_hpf_form instead of PayTrace's hosted iframe;
- * validate hands the invalid fields to its callback as { responseCode, description }; process resolves to
+ * validate hands the invalid fields to its callback as { responseCode, description }, later, as PayTrace's
+ * hosted fields answer (after the click that asked has been handled); process resolves to
  * { success, message: { hpf_token, enc_key } }. No card data leaves the page; the store API stand-in
  * declines every payment made with the token.
  */
@@ -82,7 +83,8 @@
         },
 
         validate: function (callback) {
-            callback(errors());
+            var invalid = errors();
+            setTimeout(function () { callback(invalid); }, 0);
         },
 
         process: function () {
