@@ -42,7 +42,7 @@ public class ShoppingCartTests : StoreTestContext
         page.Find("#CartItem_100120 .RemoveItem").Click();
         page.WaitForAssertion(() => Assert.Null(Line("100120")), Wait);
         page.WaitForAssertion(() => Assert.DoesNotContain("AMLODIPINE", page.Markup), Wait);
-        Assert.Contains("Tax: $7.50", page.Markup);
+        page.WaitForAssertion(() => Assert.Contains("Tax: $7.50", page.Markup), Wait);
     }
 
     [Fact]
@@ -68,7 +68,7 @@ public class ShoppingCartTests : StoreTestContext
         page.WaitForAssertion(() => Button(page, "Open", inDialog: true).Click(), Wait);
 
         page.WaitForAssertion(() => Assert.Contains("Order Placed", page.Markup), Wait);
-        JSInterop.VerifyInvoke("print");
+        page.WaitForAssertion(() => JSInterop.VerifyInvoke("print"), Wait);
         var line = Assert.Single(Assert.Single(Data.Orders.Skip(orders)).Lines);
         Assert.Equal(("100101", 40), (line.ItemCode, line.Quantity));
         // The ground cart is under the order minimum: it stays a cart.
