@@ -20,7 +20,7 @@ namespace CaltaBex.Pages
 
         private IEnumerable<WebItem> shownWebCatalog;
 
-        private AddToCartButton AddToCartButton;
+        private Dictionary<string, AddToCartButton> AddToCartButton = new();
 
         private int _totalWebItems;
 
@@ -198,7 +198,7 @@ namespace CaltaBex.Pages
         {
             if (arg.Key == "Enter")
             {
-                await AddToCartButton.AddItemFromEnterKey(item.ItemCode);
+                await AddToCartButton[item.ItemCode].AddItemFromEnterKey(item.ItemCode);
             }
         }
     }

@@ -183,7 +183,7 @@ public partial class ItemSearch
 
         var parameters = new DialogParameters
         {
-            { "OpenPanel", "SaturdayShipping" }
+            { "OpenPanel", "Search" }
         };
         
         DialogService.Show<CaltaBex.Dialogs.TutorialDialog>("", parameters,maxWidth);

@@ -1,3 +1,4 @@
+using CaltaBex.Classes;
 using KeyHubShared.Classes;
 using KeyHubShared.Models;
 using Xunit;
@@ -6,36 +7,6 @@ namespace CaltaBex.Tests;
 
 public class SharedRulesTests
 {
-    // Cart routing. WebShoppingCartContainer needs WebAppState (a later issue), so it is not in the
-    // build yet: these two chains repeat, in its order, the predicates with which it creates a
-    // cart for an item (HandleAddToCorrectCart) and finds that cart again (GetShoppingCartForItem).
-    private static WebShoppingCartType CreatedFor(WebItem item) =>
-        item.IsC2() ? WebShoppingCartType.C2
-        : item.IsRefrigerated() ? WebShoppingCartType.Refrigerated
-        : item.IsGroundOnly ? WebShoppingCartType.Ground
-        : WebShoppingCartType.Normal;
-
-    private static WebShoppingCartType FoundIn(WebItem item) =>
-        item.IsC2() ? WebShoppingCartType.C2
-        : item.MustShipGround() ? WebShoppingCartType.Ground
-        : item.IsRefrigerated() ? WebShoppingCartType.Refrigerated
-        : WebShoppingCartType.Normal;
-
-    [Theory]
-    [InlineData(2, false, false, WebShoppingCartType.C2)]
-    [InlineData(2, true, true, WebShoppingCartType.C2)]
-    [InlineData(0, true, false, WebShoppingCartType.Refrigerated)]
-    [InlineData(0, true, true, WebShoppingCartType.Refrigerated)]
-    [InlineData(0, false, true, WebShoppingCartType.Ground)]
-    [InlineData(3, false, false, WebShoppingCartType.Normal)]
-    public void Item_IsFoundInTheCartCreatedForIt(int schedule, bool refrigerated, bool groundOnly, WebShoppingCartType expected)
-    {
-        var item = new WebItem { DEASchedule = schedule, Refrigerated = refrigerated, IsGroundOnly = groundOnly };
-
-        Assert.Equal(expected, CreatedFor(item));
-        Assert.Equal(expected, FoundIn(item));
-    }
-
     // Purchase status, read as WebShoppingCartContainer.AddItemToCart reads the answer.
     [Theory]
     [InlineData(null, false, 0, 0, PurchaseStatus.None)]
@@ -93,8 +64,7 @@ public class SharedRulesTests
         Assert.Equal((name, strength), new Helper().SearchTermProcessor(term));
     }
 
-    // State sales tax. The cart's tax over its non-OTC items (WebShoppingCartContainer.GetStateTaxAmount)
-    // waits for the container to be buildable.
+    // State sales tax. (Which cart an item goes to is tested through the cart container in CatalogTests.)
     [Theory]
     [InlineData("OH", 5.75, false)]
     [InlineData("OR", 0, true)]
@@ -104,6 +74,18 @@ public class SharedRulesTests
 
         Assert.Equal((decimal)rate, state.StateTaxAmount);
         Assert.Equal(exempt, state.IsStateTaxExempt);
+    }
+
+    [Fact]
+    public async Task StateTax_OfACartCountsOnlyItsNonOtcItems()
+    {
+        var cart = new WebShoppingCart
+        {
+            Items = { new WebItem { QuantityInCart = 2, DiscountMarkup1 = 50m }, new WebItem { QuantityInCart = 4, DiscountMarkup1 = 10m, IsOTC = true } }
+        };
+
+        Assert.Equal(5.75m, await new WebShoppingCartContainer(null).GetStateTaxAmount(cart, 5.75m));
+        Assert.Equal(5.75m, cart.StateTax);
     }
 
     [Fact]

@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor.Services;
+using StoreApi;
 
 namespace CaltaBex.Tests;
 
@@ -45,6 +46,17 @@ public abstract class StoreTestContext : BunitContext
     {
         Authorization.SetAuthorized(email);
         Authorization.SetClaims(new Claim("emails", email));
+    }
+
+    /// <summary>Signs in and keeps in local storage a hash the stand-in accepts, as after a passed multi-factor check.</summary>
+    protected async Task AuthorizeAsync(string email)
+    {
+        SignIn(email);
+        var api = Services.GetRequiredService<AuthorizedKeyApiHttpClient>();
+        await api.GenerateMultiFactorCode(email);
+        var code = Store.Services.GetRequiredService<StoreData>().MultiFactorCodes[email].Code;
+        var hash = (await api.ValidateMultiFactorCode(email, code)).NewAuthHash;
+        JSInterop.SetupModule("./js/LocalStorageAccessor.js").Setup<string>("get", "AccessKey").SetResult(hash);
     }
 
     /// <summary>Renders the page in MainLayout, as the router does.</summary>
