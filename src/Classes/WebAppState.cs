@@ -57,14 +57,7 @@ public class WebAppState
     public void SendSnackbarNotification(string message, Severity severity, string itemCode, bool requireInteraction) =>
         _snackbar.Add(message, severity, options => options.RequireInteraction = requireInteraction, itemCode);
 
-    /// <summary>Raised when the layout redraws, for the parts of it that the state feeds (the nav bar).</summary>
-    public event Action OnLayoutRefresh;
-
-    public void RefreshLayout()
-    {
-        _mainLayout.Refresh();
-        OnLayoutRefresh?.Invoke();
-    }
+    public void RefreshLayout() => _mainLayout.Refresh();
 
     public async Task ReloadPage() => await _jsRuntime.InvokeVoidAsync("location.reload");
 

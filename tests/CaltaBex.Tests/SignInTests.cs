@@ -37,9 +37,9 @@ public class SignInTests : StoreTestContext
     }
 
     [Fact]
-    public void AStoredValidHash_AuthorizesWithoutTheDialog()
+    public async Task AStoredValidHash_AuthorizesWithoutTheDialog()
     {
-        SignInWithStoredHash(Buyer);
+        await AuthorizeAsync(Buyer);
 
         var layout = RenderApp();
 
@@ -63,9 +63,9 @@ public class SignInTests : StoreTestContext
     }
 
     [Fact]
-    public void Index_SendsAnAuthorizedUserToTheCatalog()
+    public async Task Index_SendsAnAuthorizedUserToTheCatalog()
     {
-        SignInWithStoredHash(Buyer);
+        await AuthorizeAsync(Buyer);
 
         var layout = RenderApp();
 
@@ -73,9 +73,9 @@ public class SignInTests : StoreTestContext
     }
 
     [Fact]
-    public void ANavSearchPick_OpensTheSearchPage()
+    public async Task ANavSearchPick_OpensTheSearchPage()
     {
-        SignInWithStoredHash(Buyer);
+        await AuthorizeAsync(Buyer);
         var layout = RenderApp();
         layout.WaitForAssertion(() => Assert.NotNull(AppState(layout).ItemCacheRecords));
         var navBar = layout.FindComponent<NavBar>();

@@ -49,16 +49,14 @@ public abstract class StoreTestContext : BunitContext
         Authorization.SetClaims(new Claim("emails", email));
     }
 
-    /// <summary>
-    /// Signs the e-mail in with a hash in local storage that the stand-in accepts, as a browser that passed the
-    /// multi-factor check before has, so the check lets the user in without the code dialog.
-    /// </summary>
-    protected void SignInWithStoredHash(string email)
+    /// <summary>Signs in and keeps in local storage a hash the stand-in accepts, as after a passed multi-factor check.</summary>
+    protected async Task AuthorizeAsync(string email)
     {
         SignIn(email);
-        var storeData = Store.Services.GetRequiredService<StoreData>();
-        var hash = Guid.NewGuid().ToString("N");
-        storeData.AuthHashes.GetOrAdd(email, _ => new()).TryAdd(hash, true);
+        var api = Services.GetRequiredService<AuthorizedKeyApiHttpClient>();
+        await api.GenerateMultiFactorCode(email);
+        var code = Store.Services.GetRequiredService<StoreData>().MultiFactorCodes[email].Code;
+        var hash = (await api.ValidateMultiFactorCode(email, code)).NewAuthHash;
         LocalStorage.Setup<string>("get", "AccessKey").SetResult(hash);
     }
 
