@@ -82,13 +82,18 @@ public class SignInTests : StoreTestContext
         navBar.WaitForAssertion(() => Assert.True(navBar.HasComponent<ItemSearch>()));
         var search = navBar.FindComponent<ItemSearch>();
 
-        search.Find("div").Click();
-        search.Find("input").Input("levo");
-        search.WaitForAssertion(() => Assert.NotEmpty(search.FindAll("tr.search-table-row")));
-        search.FindAll("tr.search-table-row")[1].Click();
+        PickRow(search, 1);
         layout.WaitForAssertion(() => Assert.Contains("/Search?exactItemCode=", Navigation.Uri));
 
-        search.FindAll("tr.search-table-row")[0].Click();
+        PickRow(search, 0);
         layout.WaitForAssertion(() => Assert.EndsWith("/Search?searchTerm=levo", Navigation.Uri));
+    }
+
+    /// <summary>Types "levo" in the search box and picks a row of its dropdown (0 is "See All Searches For").</summary>
+    private static void PickRow(IRenderedComponent<ItemSearch> search, int row)
+    {
+        search.Find("div").Click();
+        search.Find("input").Input("levo");
+        search.WaitForAssertion(() => search.FindAll("tr.search-table-row")[row].Click());
     }
 }
