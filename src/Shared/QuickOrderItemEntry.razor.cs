@@ -25,6 +25,7 @@ public partial class QuickOrderItemEntry
     private int quantityHolder = 1;
     private string _errorMessage;
 
+    [Microsoft.Extensions.DependencyInjection.ActivatorUtilitiesConstructor]
     public QuickOrderItemEntry()
     {
         Item = new QuickOrderItem();
