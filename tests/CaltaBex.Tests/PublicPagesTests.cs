@@ -62,9 +62,7 @@ public class PublicPagesTests : StoreTestContext
     {
         const string email = "buyer@pharmacy.example";
         Services.AddSingleton<NavigationManager>(new SpecialtyNavigation());
-        SignIn(email);
-        StoreData.AuthHashes.GetOrAdd(email, _ => new())["KEY"] = true;
-        JSInterop.SetupModule("./js/LocalStorageAccessor.js").Setup<string>("get", "AccessKey").SetResult("KEY");
+        AuthorizeAsync(email).GetAwaiter().GetResult();
 
         var layout = RenderInLayout<CaltaBex.Pages.Index>();
 

@@ -110,10 +110,7 @@ public class ShoppingCartTests : StoreTestContext
 
     private IRenderedComponent<MainLayout> RenderCarts(params StoreCart[] carts)
     {
-        SignIn(Email);
-        var hash = Guid.NewGuid().ToString("N");
-        Data.AuthHashes.GetOrAdd(Email, _ => new())[hash] = true;
-        JSInterop.SetupModule("./js/LocalStorageAccessor.js").Setup<string>("get", "AccessKey").SetResult(hash);
+        AuthorizeAsync(Email).GetAwaiter().GetResult();
         Data.Carts.AddRange(carts);
 
         var page = RenderInLayout<ShoppingCart>();
