@@ -127,13 +127,16 @@ public static class CustomerRoutes
             lock (store.Sync)
             {
                 var found = store.Customer(customerNo);
-                var item = store.Item(itemCode);
-                if (found == null || item == null)
+                if (found == null)
                 {
                     return Results.NotFound();
                 }
 
-                return Results.Ok(CanPurchase(store, found, item, qtyAdding, int.TryParse(cartID, out var id) ? id : null, command != UpdateCommand));
+                // An unknown item is a refused purchase, as for the POST below.
+                var item = store.Item(itemCode);
+                return Results.Ok(item != null
+                    ? CanPurchase(store, found, item, qtyAdding, int.TryParse(cartID, out var id) ? id : null, command != UpdateCommand)
+                    : new CanPurchaseResponse { ItemCode = itemCode, QuantityRequested = qtyAdding, RejectionReasons = { "Item Not Found" } });
             }
         });
 

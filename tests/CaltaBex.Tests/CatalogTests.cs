@@ -427,13 +427,25 @@ public class CatalogTests : StoreTestContext
     }
 
     [Fact]
-    public async Task QuickOrder_SaysCouldNotFindItemForAnUnknownCode()
+    public async Task QuickOrder_SaysCouldNotFindItemForAnUnknownCode_AndAddingShowsItRefusedWithoutAReload()
     {
         var layout = await RenderSignedInAsync<QuickOrder>(Pharmacist);
 
-        Act(layout, () => CodeFields(layout)[0].Input("999999"));
-
+        Act(layout, () => CodeFields(layout)[0].Input("100101"));
+        Act(layout, () => CodeFields(layout)[1].Input("999999"));
+        Act(layout, () => CodeFields(layout)[2].Input("100120"));
         Wait(layout, () => Assert.Contains("Could Not Find Item", layout.Markup));
+        Wait(layout, () => Assert.Contains("AMLODIPINE BESYLATE 5MG TAB", layout.Markup));
+        Settle(layout);
+
+        Act(layout, () => layout.FindAll("button").Single(b => b.TextContent == "Add Items To Cart").Click());
+
+        var rows = layout.FindComponents<QuickOrderItemEntry>();
+        Wait(layout, () => Assert.Contains("Item Added To Cart", rows[2].Markup));
+        Assert.Contains("Item Added To Cart", rows[0].Markup);
+        Assert.Contains("Item Not Found", rows[1].Markup);
+        JSInterop.VerifyNotInvoke("location.reload");
+        Assert.Equal(new[] { "100101", "100120" }, Data.Carts.Single(c => c.CustomerNo == "C1000").Lines.Select(l => l.ItemCode).Order());
     }
 
     [Fact]
