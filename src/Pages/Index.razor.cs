@@ -50,7 +50,7 @@ namespace CaltaBex.Pages
 
             builder.OpenComponent<HeadContent>(sequence + 2);
             builder.AddAttribute(sequence + 3, "ChildContent", (RenderFragment)(content => content.AddMarkupContent(0,
-                $"<meta Name=\"keywords\" Content=\"{title}\">\n<meta Property=\"og:title\" Content=\"{title}\">\n<meta Name=\"twitter:title\" Content=\"About Us\">")));
+                $"<meta Name=\"keywords\" Content=\"{title}\">\n<meta Property=\"og:title\" Content=\"{title}\">\n<meta Name=\"twitter:title\" Content=\"{title}\">")));
             builder.CloseComponent();
         }
 

@@ -255,7 +255,7 @@ namespace CaltaBex.Pages
                 return;
             }
 
-            if (_selectedInvoices.Sum(x => x.Balance) < 0)
+            if (_selectedInvoices.Sum(x => x.Balance) <= 0)
             {
                 WebAppState.SendSnackbarNotification("Invoice Balance Must Be More Than $0.00", Severity.Error);
                 return;

@@ -47,6 +47,10 @@ namespace CaltaBex.Pages
                 WebAppState.SelectedCustomer.Chain,
                 "",
                 WebAppState.IsSpecialtySite)).FirstOrDefault();
+            if (singleItem == null)
+            {
+                return;
+            }
 
             // grab the first empty quickorder object so we can fill that in
             // or otherwise insert the item at the end and refresh

@@ -53,7 +53,7 @@ namespace CaltaBex.Pages
                 StateHasChanged();
             }
 
-            if (WebAppState.SelectedCustomer.CanViewWebProducts)
+            if (WebAppState.SelectedCustomer?.CanViewWebProducts == true)
             {
                 await SetWebCatalog();
             }

@@ -46,8 +46,8 @@ namespace CaltaBex.Shared
         public CaltaBex.Classes.WebAppState WebAppState { get; set; }
 
         /// <summary>
-        /// Fallback for WebAppState when no cascading value reaches this component; BuildRenderTree
-        /// and AddItem copy it over only while the cascaded value is null.
+        /// Fallback for WebAppState when no cascading value reaches this component; OnInitializedAsync,
+        /// BuildRenderTree and AddItem copy it over only while the cascaded value is null.
         /// </summary>
         [Parameter]
         public CaltaBex.Classes.WebAppState WebAppStateDirectParameter { get; set; }
@@ -197,6 +197,11 @@ namespace CaltaBex.Shared
         /// </summary>
         protected override async Task OnInitializedAsync()
         {
+            if (WebAppState is null && WebAppStateDirectParameter is not null)
+            {
+                WebAppState = WebAppStateDirectParameter;
+            }
+
             if (Item is null && !string.IsNullOrWhiteSpace(ItemCode))
             {
                 var webCatalogItems = await HttpClient.GetWebCatalog("", ItemCode ?? "", WebAppState.SelectedCustomer.CustomerNo, WebAppState.SelectedCustomer.PriceLevel, WebAppState.SelectedCustomer.AllocationGroup,

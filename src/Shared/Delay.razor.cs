@@ -2,8 +2,8 @@
  * Renders a hover menu: a large titled button inside a div whose mouse events set or clear a
  * private flag, and, while the flag is set, a dense striped table with one link button per name.
  * Each button's address comes from passing the trimmed name through the supplied conversion
- * delegate. Names are sorted in place when the list is assigned if Sort is true. Columns decides
- * which names are preceded by a row element.
+ * delegate. Names are sorted in place once the parameters are set if Sort is true. Each row element
+ * holds Columns names.
  */
 using Microsoft.AspNetCore.Components;
 
@@ -26,12 +26,18 @@ namespace CaltaBex.Shared
             get => _linkNames; set
             {
                 _linkNames = value;
-                // Sort is read at the moment LinkNames is assigned, so a later change to Sort
-                // neither sorts nor restores the order of an already assigned list.
-                if (Sort)
-                {
-                    _linkNames.Sort();
-                }
+            }
+        }
+
+        /// <summary>
+        /// Sorts once all parameters are set, so Sort applies whichever order the caller assigns them in.
+        /// A later Sort of false does not restore the order of an already sorted list.
+        /// </summary>
+        protected override void OnParametersSet()
+        {
+            if (Sort)
+            {
+                _linkNames.Sort();
             }
         }
 
@@ -89,18 +95,15 @@ namespace CaltaBex.Shared
                 __builder.AddAttribute(15, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                 {
                     __builder2.OpenElement(16, "tbody");
-                    foreach (string? linkName in LinkNames)
+                    // For example, with names a, b, c, d, e and Columns 4, the first row holds a to d
+                    // and the second row holds e.
+                    foreach (string?[] rowNames in LinkNames.Chunk(Columns))
                     {
-                        // FindIndex returns the first position of a matching name. For example,
-                        // with names a, b, c, d, e and Columns 4, a (index 0) and e (index 4) give
-                        // remainder 0, so a row element is emitted before each of them. Duplicate
-                        // names all get the index of their first copy.
-                        if (LinkNames.FindIndex(link => linkName == link) % Columns == 0)
+                        __builder2.OpenComponent<MudBlazor.MudTr>(17);
+                        __builder2.AddAttribute(31, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
                         {
-                            __builder2.OpenComponent<MudBlazor.MudTr>(17);
-                            __builder2.CloseComponent();
-
-                        }
+                        foreach (string? linkName in rowNames)
+                        {
                         __builder2.OpenComponent<MudBlazor.MudTd>(18);
                         __builder2.AddAttribute(19, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
                         {
@@ -124,6 +127,10 @@ namespace CaltaBex.Shared
                         ));
                         __builder2.CloseComponent();
 
+                        }
+                        }
+                        ));
+                        __builder2.CloseComponent();
                     }
                     __builder2.CloseElement();
                 }

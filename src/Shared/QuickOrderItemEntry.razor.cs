@@ -1,7 +1,7 @@
 /*
  * Handles one quick-order row. Text typed into the code field is matched against the cached item
  * list in the shared app state. A match triggers a catalog request priced for the selected
- * customer, and the first result replaces the row's item. The quantity field only copies its bound
+ * customer, and the first result, if any, replaces the row's item. The quantity field only copies its bound
  * value onto the current item, and each lookup copies it again, so a quantity typed before the
  * code carries over.
  */
@@ -63,7 +63,7 @@ public partial class QuickOrderItemEntry
             .FirstOrDefault(i => 
                 i.ItemCode == searchString
                 || i.NDC == searchString
-            || i.NDC.Replace("-", string.Empty) == searchString
+            || i.NDC?.Replace("-", string.Empty) == searchString
                            );
 
         if (selectedItem is not null && !string.IsNullOrWhiteSpace(selectedItem.ItemCode))
@@ -77,8 +77,9 @@ public partial class QuickOrderItemEntry
                 WebAppState.SelectedCustomer.SalesPerson.UDF_SALES_DIV,
                 WebAppState.SelectedCustomer.Chain, "",
                 WebAppState.IsSpecialtySite);
-            Item.WebItem = result.FirstOrDefault();
+            Item.WebItem = result.FirstOrDefault() ?? Item.WebItem;
             Item.WebItem.QuantityAdding = quantityHolder;
+            _errorMessage = result.Any() ? string.Empty : "Could Not Find Item";
             await InvokeAsync(StateHasChanged);
         }
         else

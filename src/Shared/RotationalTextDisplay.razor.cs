@@ -2,7 +2,7 @@
  * Shows one marketing message at a time and moves to the next every 7.5 seconds. On initialization
  * the timer starts first, then messages are fetched and filtered for the selected customer. Each
  * tick finds the displayed message's position by comparing its HTML and shows the following one,
- * wrapping to the first.
+ * wrapping to the first. The timer is released when the component is removed.
  */
 using KeyHubShared.Models;
 using CaltaBex.Classes;
@@ -13,7 +13,7 @@ using Timer = System.Timers.Timer;
 
 namespace CaltaBex.Shared;
 
-public partial class RotationalTextDisplay
+public partial class RotationalTextDisplay : IDisposable
 {
     [CascadingParameter]
     public WebAppState WebAppState { get; set; }
@@ -40,10 +40,10 @@ public partial class RotationalTextDisplay
             // empty.
             if (WebAppState.SelectedCustomer is not null && WebAppState.SelectedCustomer.SalesPerson is not null)
             {
-                _rotationalMessages = await HttpClient.GetMarketingMessages();
+                var messages = await HttpClient.GetMarketingMessages();
                 // Keeps messages whose division list contains the salesperson's division and whose
                 // live window contains the current local time, with both bounds exclusive.
-                _rotationalMessages = _rotationalMessages.Where(message =>  message is not null &&
+                _rotationalMessages = messages.Where(message =>  message is not null &&
                     message.CustomerDivision.Contains(WebAppState.SelectedCustomer.SalesPerson.UDF_SALES_DIV) && 
                     DateTime.Now > message.GoLiveTime &&
                         DateTime.Now < message.EndTime).ToList();
@@ -52,8 +52,8 @@ public partial class RotationalTextDisplay
         }
         catch (Exception ex)
         {
-            // Failures are only logged; the displayed text is set only after filtering succeeds,
-            // so it stays as it was.
+            // Failures are only logged; the list and the displayed text are set only after
+            // filtering succeeds, so both stay as they were.
             Serilog.Log.Error(ex, "Error Getting Marketing Messages");
         }
     }
@@ -62,7 +62,12 @@ public partial class RotationalTextDisplay
     {
         // Example: with three messages and the second showing, FindIndex gives 1, so the next
         // index is 2. With the last showing it gives 3, which wraps to 0. Unmatched text gives -1
-        // + 1 = 0, the first message.
+        // + 1 = 0, the first message. With no messages there is nothing to show.
+        if (_rotationalMessages.Count == 0)
+        {
+            return;
+        }
+
         var currentIdx = _rotationalMessages.FindIndex(x => x.MessageHTML == _displayingMessage) + 1;
         if (currentIdx >= _rotationalMessages.Count)
         {
@@ -75,4 +80,6 @@ public partial class RotationalTextDisplay
 
         StateHasChanged();
     }
+
+    public void Dispose() => timer.Dispose();
 }

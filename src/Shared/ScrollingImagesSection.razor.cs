@@ -2,8 +2,8 @@
  * Renders a horizontal banner that keeps scrolling through FilePaths. A timer adds 25 to
  * elapsedTime on every tick and asks for a re-render. Each render turns elapsedTime into a
  * starting image index and a fractional offset, then draws eight images from that index onward.
- * Only the first image slides left by the offset, so the strip appears to move and then jumps by
- * one image when the index advances.
+ * Only the first image slides left by the offset, up to one padded image width, so the strip moves
+ * on without a jump when the index advances. The timer is released when the component is removed.
  */
 using Microsoft.AspNetCore.Components;
 
@@ -11,7 +11,7 @@ using MudBlazor;
 
 namespace CaltaBex.Shared;
 
-public class ScrollingImagesSection : ComponentBase
+public class ScrollingImagesSection : ComponentBase, IDisposable
 {
     private MudContainer scrollBody;
     private int displayedImagesCount;
@@ -47,10 +47,10 @@ public class ScrollingImagesSection : ComponentBase
                 __builder2.AddAttribute(8, "class", "d-inline-flex");
                 if(i == 0) {
                     __builder2.OpenComponent<MudImage>(9);
-                    // Only the first image is shifted. Offset 0.5 gives margin-left -150px, and
-                    // the shift grows from 0 to just under 300px before the index advances and it
-                    // returns to 0.
-                    __builder2.AddAttribute(10, "Style", "position: relative; z-index: 1; overflow-x:clip; padding:20px; margin-left:-" + (int)(offset * 300) + "px");
+                    // Only the first image is shifted. Offset 0.5 gives margin-left -170px, and
+                    // the shift grows from 0 to just under one padded image width (340px) before
+                    // the index advances and it returns to 0.
+                    __builder2.AddAttribute(10, "Style", "position: relative; z-index: 1; overflow-x:clip; padding:20px; margin-left:-" + (int)(offset * (ImageWidth + 40)) + "px");
                     __builder2.AddAttribute(11, "Src", FilePaths[imageIndex]);
                     __builder2.AddAttribute(12, "Width", ImageWidth);
                     __builder2.AddAttribute(13, "Fluid", false);
@@ -105,6 +105,9 @@ public class ScrollingImagesSection : ComponentBase
         // recomputed from elapsedTime.
         StateHasChanged();
     }
+
+    public void Dispose() => timer.Dispose();
+
     private int ImageWidth { get; set; } = 300;
 
 }

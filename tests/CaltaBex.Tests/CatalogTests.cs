@@ -200,6 +200,27 @@ public class CatalogTests : StoreTestContext
     }
 
     [Fact]
+    public async Task Search_SendsATermWithAnAmpersandWhole()
+    {
+        Data.Items.Single(i => i.ItemCode == "100118").ManufacturerDescription = "Harbor Health & Co";
+
+        var layout = await SearchAsync("searchTerm=" + Uri.EscapeDataString("harbor health & co"));
+
+        Wait(layout, () => Assert.Equal(["100118"], Rows(layout)));
+    }
+
+    [Fact]
+    public async Task Search_WithoutASelectedCustomer_ShowsNoError()
+    {
+        Data.Customer("C1000")!.WebLogins.RemoveAll(l => l.WebLoginID == 1003); // the pharmacist then has no customer
+
+        var layout = await SearchAsync("searchTerm=levo");
+
+        Assert.Null(State(layout).SelectedCustomer);
+        Assert.False(layout.HasComponent<ErrorPage>());
+    }
+
+    [Fact]
     public async Task Search_HidesC2ItemsFromACustomerNotEligible()
     {
         Data.Customer("C1000")!.CanPurchaseC2 = false;
@@ -367,6 +388,18 @@ public class CatalogTests : StoreTestContext
     }
 
     [Fact]
+    public async Task AddButton_OutsideTheCascade_LoadsAndAddsWithTheStateHandedIn()
+    {
+        var state = State(await RenderSignedInAsync(Pharmacist, _ => { }));
+
+        var button = Render<AddToCartButton>(p => p.Add(b => b.ItemCode, "100104").Add(b => b.WebAppStateDirectParameter, state));
+
+        button.WaitForAssertion(() => Assert.Contains("Daily Limit: 5", button.Markup), Patience);
+        button.Find("[id='100104_AddBtn']").Click();
+        Eventually(() => Assert.Contains(Data.Carts, cart => cart.CustomerNo == "C1000" && cart.Lines.Any(line => line.ItemCode == "100104")));
+    }
+
+    [Fact]
     public async Task Notify_AddsOneStockNotifierPerLoginEmailOfTheCustomer()
     {
         var layout = await SearchAsync("exactItemCode=100124"); // out of stock
@@ -446,6 +479,24 @@ public class CatalogTests : StoreTestContext
         Assert.Contains("Item Not Found", rows[1].Markup);
         JSInterop.VerifyNotInvoke("location.reload");
         Assert.Equal(new[] { "100101", "100120" }, Data.Carts.Single(c => c.CustomerNo == "C1000").Lines.Select(l => l.ItemCode).Order());
+    }
+
+    [Fact]
+    public async Task QuickOrder_SaysCouldNotFindItem_PastACachedRecordWithoutNdc_AndForAnItemGoneFromTheCatalog()
+    {
+        var layout = await RenderSignedInAsync<QuickOrder>(Pharmacist);
+        State(layout).ItemCacheRecords.Single(r => r.ItemCode == "100125").NDC = null; // gloves, a supply without an NDC
+        lock (Data.Sync)
+        {
+            Data.Items.RemoveAll(i => i.ItemCode == "100102"); // in the item cache, no longer in the catalog
+        }
+
+        Act(layout, () => CodeFields(layout)[0].Input("999999"));
+        Act(layout, () => CodeFields(layout)[1].Input("100102"));
+
+        var rows = layout.FindComponents<QuickOrderItemEntry>();
+        Wait(layout, () => Assert.All(rows.Take(2), row => Assert.Contains("Could Not Find Item", row.Markup)));
+        Assert.False(layout.HasComponent<ErrorPage>());
     }
 
     [Fact]

@@ -97,9 +97,10 @@ public class OrderHistoryTests : StoreTestContext
     }
 
     [Fact]
-    public async Task InvoiceHistory_SearchesByInvoiceNdcAndDates_AndWarnsWhenNothingIsFound()
+    public async Task InvoiceHistory_ListsThisMonthWithoutAStartTab_SearchesByInvoiceNdcAndDates_AndWarnsWhenNothingIsFound()
     {
-        var layout = RenderOrderHistory(null, "Invoice History");
+        Data.Invoices.Single(i => i.InvoiceNo == "0104509").InvoiceDate = DateTime.Today;
+        var layout = RenderOrderHistory(null, "0104509"); // this month's invoices load without a search
         Assert.Equal("Invoice History", layout.Find(".mud-tab-active").TextContent.Trim());
 
         await SearchFrom(layout, 200);

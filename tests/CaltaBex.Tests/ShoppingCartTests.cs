@@ -2,8 +2,10 @@ using AngleSharp.Dom;
 using Bunit;
 using CaltaBex.Pages;
 using CaltaBex.Shared;
+using CaltaBex.Utilities.HttpClientCustomProvider;
 using KeyHubShared.Models;
 using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
 using StoreApi;
 using Xunit;
 
@@ -106,6 +108,32 @@ public class ShoppingCartTests : StoreTestContext
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".mud-dialog")), Wait);
         Assert.Equal(orders, Data.Orders.Count);
         Assert.Single(StoredNormalCart().Lines);
+    }
+
+    [Fact]
+    public void UnreachableServer_PONumberAndPromoCodeReportAnError()
+    {
+        var handler = new Unreachable("UpdatePOAndNote", "ValidateWebPromo") { InnerHandler = Store.Server.CreateHandler() };
+        Services.AddSingleton(new AuthorizedKeyApiHttpClient(new HttpClient(handler) { BaseAddress = Store.Server.BaseAddress }));
+        var page = RenderCarts(NormalCart(("100101", 40)));
+
+        var po = page.FindComponents<MudTextField<string>>().Single(f => f.Instance.Label == "PO Number");
+        po.InvokeAsync(() => po.Instance.ValueChanged.InvokeAsync("PO-77"));
+        page.WaitForAssertion(() => Assert.Contains("Error Updating PO Number", page.Markup), Wait);
+        var promo = page.FindComponents<MudTextField<string>>().Single(f => f.Instance.Label == "Promo Code");
+        promo.InvokeAsync(() => promo.Instance.ValueChanged.InvokeAsync("SPRING10"));
+        Button(page, "Apply").Click();
+
+        page.WaitForAssertion(() => Assert.Contains("Error Applying Promo Code", page.Markup), Wait);
+    }
+
+    /// <summary>Fails the requests to the named routes as a dropped connection does, and passes the rest on.</summary>
+    private class Unreachable(params string[] routes) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
+            routes.Any(request.RequestUri!.AbsolutePath.Contains)
+                ? throw new HttpRequestException("Connection refused")
+                : base.SendAsync(request, cancellationToken);
     }
 
     private IRenderedComponent<MainLayout> RenderCarts(params StoreCart[] carts)

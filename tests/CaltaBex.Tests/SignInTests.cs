@@ -63,6 +63,19 @@ public class SignInTests : StoreTestContext
     }
 
     [Fact]
+    public async Task AnEmailWithAPlus_FindsItsLoginAndCustomer()
+    {
+        const string email = "pharmacist+orders@pharmacy.example";
+        Store.Services.GetRequiredService<StoreData>().Login("pharmacist@pharmacy.example")!.Email = email;
+        await AuthorizeAsync(email);
+
+        var layout = RenderApp();
+
+        layout.WaitForAssertion(() => Assert.True(AppState(layout).LoggedInUser.IsAuthorized));
+        Assert.Equal("C1000", AppState(layout).SelectedCustomer.CustomerNo);
+    }
+
+    [Fact]
     public async Task Index_SendsAnAuthorizedUserToTheCatalog()
     {
         await AuthorizeAsync(Buyer);

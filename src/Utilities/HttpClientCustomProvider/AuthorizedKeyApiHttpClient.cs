@@ -26,7 +26,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
             try
             {
-                var response = await Client.GetAsync("Customer/GetWebUserFromEmail?email=" + email);
+                var response = await Client.GetAsync("Customer/GetWebUserFromEmail?email=" + Uri.EscapeDataString(email));
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);
@@ -54,7 +54,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
             try
             {
-                var response = await Client.GetAsync("Customer/GetCustomersForWebUser?email=" + email);
+                var response = await Client.GetAsync("Customer/GetCustomersForWebUser?email=" + Uri.EscapeDataString(email));
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);
@@ -173,13 +173,13 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
             try
             {
                 HttpResponseMessage response = await Client.PostAsync($"ShoppingCart/CreateShoppingCart?customerNo={customerNo}&shoppingCartType={shoppingCartType}", null);
-                string jsonResult = await response.Content.ReadAsStringAsync();
-                cartHeaderID = JsonSerializer.Deserialize<int>(jsonResult);
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);
                     Log.Error("Problem Calling Create Cart for Customer [{customerNo}]", customerNo);
                 }
+                string jsonResult = await response.Content.ReadAsStringAsync();
+                cartHeaderID = JsonSerializer.Deserialize<int>(jsonResult);
             }
             catch (Microsoft.AspNetCore.Components.WebAssembly.Authentication.AccessTokenNotAvailableException exception)
             {
@@ -401,7 +401,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
             }
             catch (Exception exception)
             {
-                Log.Error(exception, "Error calling SubmitCart for ShoppingCartHeaderID [{ShoppingCartHeaderID}], WebLoginID {[WebLoginID]} and ShoppingCartType [{ShoppingCartType}]", shoppingCartHeaderID, webLoginID, shoppingCartType);
+                Log.Error(exception, "Error calling SubmitCart for ShoppingCartHeaderID [{ShoppingCartHeaderID}], WebLoginID [{WebLoginID}] and ShoppingCartType [{ShoppingCartType}]", shoppingCartHeaderID, webLoginID, shoppingCartType);
                 throw;
             }
 
@@ -415,9 +415,9 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
             try
             {
-                var response = await Client.GetAsync($"Item/GetWebCatalog?searchTerm={searchTerm}&exactItemCode={exactItemCode}&" +
+                var response = await Client.GetAsync($"Item/GetWebCatalog?searchTerm={Uri.EscapeDataString(searchTerm ?? "")}&exactItemCode={exactItemCode}&" +
                     $"customerNo={customerNo}&priceFile={priceLevel}&allocationGroup={allocationGroup}&salesPerson={salesPersonNo}&" +
-                    $"salesDivision={udf_Sales_Div}&chain={chain}&category={category}&specialtyCustomer={specialtyCustomer}");
+                    $"salesDivision={udf_Sales_Div}&chain={chain}&category={Uri.EscapeDataString(category ?? "")}&specialtyCustomer={specialtyCustomer}");
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);
@@ -706,7 +706,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
         {
             try
             {
-                var response = await Client.GetAsync($"MultiFactorAuth/GenerateMultiFactorCode?email=" + email);
+                var response = await Client.GetAsync($"MultiFactorAuth/GenerateMultiFactorCode?email=" + Uri.EscapeDataString(email));
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);
@@ -730,7 +730,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
             try
             {
-                var response = await Client.GetAsync($"MultiFactorAuth/ValidateStoredAuthHash?email=" + email + "&authHash=" + authHash);
+                var response = await Client.GetAsync($"MultiFactorAuth/ValidateStoredAuthHash?email=" + Uri.EscapeDataString(email) + "&authHash=" + authHash);
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);
@@ -758,7 +758,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
             try
             {
-                var response = await Client.GetAsync($"MultiFactorAuth/ValidateMultiFactorCode?email=" + email + "&code=" + code);
+                var response = await Client.GetAsync($"MultiFactorAuth/ValidateMultiFactorCode?email=" + Uri.EscapeDataString(email) + "&code=" + code);
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);
@@ -951,7 +951,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
         public async Task<HttpResponseMessage> UpdateCartPOAndNote(int shoppingCartHeaderID, string po, string note)
         {
-            HttpResponseMessage result = new HttpResponseMessage();
+            HttpResponseMessage result = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
             try
             {
                 POAndNoteUpdate request = new POAndNoteUpdate() { PO = po, Note = note };
@@ -976,7 +976,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
         public async Task<HttpResponseMessage> RemoveFavoriteStoreItem(FavoriteStoreItem favoritedItem)
         {
-            HttpResponseMessage result = new HttpResponseMessage();
+            HttpResponseMessage result = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
             try
             {
                 result = await Client.DeleteAsync("FavoriteStoreItem/Delete" + "?customerNo=" + favoritedItem.CustomerNo
@@ -1001,7 +1001,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
         public async Task<HttpResponseMessage> AddFavoriteStoreItem(FavoriteStoreItem favoritedItem)
         {
-            HttpResponseMessage result = new HttpResponseMessage();
+            HttpResponseMessage result = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
             try
             {
                 result = await Client.PostAsync("FavoriteStoreItem/Add" + "?customerNo=" + favoritedItem.CustomerNo
@@ -1077,7 +1077,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
         public async Task<HttpResponseMessage> CreateStockNotifier(List<StockNotifier> stockNotifiers)
         {
-            HttpResponseMessage response = new HttpResponseMessage();
+            HttpResponseMessage response = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
             try
             {
                 response = await Client.PostAsJsonAsync("StockNotifier/KeyStoreCreateStockNotifier", stockNotifiers);
@@ -1105,7 +1105,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
         public async Task<HttpResponseMessage> RemoveStockNotification(int id)
         {
 
-            HttpResponseMessage response = new HttpResponseMessage();
+            HttpResponseMessage response = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
             try
             {
 
@@ -1158,7 +1158,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
         public async Task<HttpResponseMessage> ValidateWebPromo(string promoCode, bool updateCart, WebShoppingCart webCart)
         {
-            HttpResponseMessage response = new HttpResponseMessage();
+            HttpResponseMessage response = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
 
             try
             {
@@ -1237,7 +1237,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
         {
             try
             {
-                var response = await Client.PostAsJsonAsync($"Invoice/GenerateWebPaymentToken?amount={amount}&customerNo={customerNo}&email={email}&companyName={customerName}", selectedInvoices);
+                var response = await Client.PostAsJsonAsync($"Invoice/GenerateWebPaymentToken?amount={amount}&customerNo={customerNo}&email={Uri.EscapeDataString(email)}&companyName={Uri.EscapeDataString(customerName)}", selectedInvoices);
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
 
@@ -1311,7 +1311,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
         public async Task<HttpResponseMessage> UpdateHasSeenPopup(int webLoginID)
         {
-            HttpResponseMessage result = new HttpResponseMessage();
+            HttpResponseMessage result = new HttpResponseMessage(System.Net.HttpStatusCode.ServiceUnavailable);
 
             try
             {
@@ -1339,7 +1339,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
         {
             try
             {
-                var response = await Client.PostAsJsonAsync("Customer/LogKeyStoreSearchTerm?searchTerm=" + searchTerm + "&customerNo=" + customerNo, searchTerm);
+                var response = await Client.PostAsJsonAsync("Customer/LogKeyStoreSearchTerm?searchTerm=" + Uri.EscapeDataString(searchTerm ?? "") + "&customerNo=" + customerNo, searchTerm);
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);

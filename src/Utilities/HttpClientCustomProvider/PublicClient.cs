@@ -40,7 +40,7 @@ public class PublicClient
         try
         {
             var response =
-                await Client.PostAsync("Customer/SendNewCustomerApplicationEmail?customerInfo=" + body.Replace("+", "%2B"), null);
+                await Client.PostAsync("Customer/SendNewCustomerApplicationEmail?customerInfo=" + Uri.EscapeDataString(body), null);
             if (!response.IsSuccessStatusCode)
             {
                 Log.Error("Error Sending New Customer Application Email To AR.");
