@@ -100,34 +100,34 @@ namespace CaltaBex.Shared
                     foreach (string?[] rowNames in LinkNames.Chunk(Columns))
                     {
                         __builder2.OpenComponent<MudBlazor.MudTr>(17);
-                        __builder2.AddAttribute(31, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) =>
+                        __builder2.AddAttribute(31, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__rowBuilder) =>
                         {
-                        foreach (string? linkName in rowNames)
-                        {
-                        __builder2.OpenComponent<MudBlazor.MudTd>(18);
-                        __builder2.AddAttribute(19, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
-                        {
-                            __builder3.OpenComponent<MudBlazor.MudButton>(20);
-                            __builder3.AddAttribute(21, "FullWidth", true);
-                            __builder3.AddAttribute(22, "ButtonType", MudBlazor.ButtonType.Button);
-                            __builder3.AddAttribute(23, "Size", MudBlazor.Size.Small);
-                            __builder3.AddAttribute(24, "Class", "table-link");
-                            __builder3.AddAttribute(25, "Variant", MudBlazor.Variant.Text);
-                            // The address uses the fully trimmed name, while the label below only
-                            // trims leading whitespace. ConvertLink is called without a null
-                            // check, so it must be set whenever the table renders.
-                            __builder3.AddAttribute(26, "Href", ConvertLink!(linkName.Trim()));
-                            __builder3.AddAttribute(27, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                            foreach (string? linkName in rowNames)
                             {
-                                __builder4.AddContent(28, linkName.TrimStart());
-                            }
-                            ));
-                            __builder3.CloseComponent();
-                        }
-                        ));
-                        __builder2.CloseComponent();
+                                __rowBuilder.OpenComponent<MudBlazor.MudTd>(18);
+                                __rowBuilder.AddAttribute(19, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) =>
+                                {
+                                    __builder3.OpenComponent<MudBlazor.MudButton>(20);
+                                    __builder3.AddAttribute(21, "FullWidth", true);
+                                    __builder3.AddAttribute(22, "ButtonType", MudBlazor.ButtonType.Button);
+                                    __builder3.AddAttribute(23, "Size", MudBlazor.Size.Small);
+                                    __builder3.AddAttribute(24, "Class", "table-link");
+                                    __builder3.AddAttribute(25, "Variant", MudBlazor.Variant.Text);
+                                    // The address uses the fully trimmed name, while the label below only
+                                    // trims leading whitespace. ConvertLink is called without a null
+                                    // check, so it must be set whenever the table renders.
+                                    __builder3.AddAttribute(26, "Href", ConvertLink!(linkName.Trim()));
+                                    __builder3.AddAttribute(27, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) =>
+                                    {
+                                        __builder4.AddContent(28, linkName.TrimStart());
+                                    }
+                                    ));
+                                    __builder3.CloseComponent();
+                                }
+                                ));
+                                __rowBuilder.CloseComponent();
 
-                        }
+                            }
                         }
                         ));
                         __builder2.CloseComponent();
