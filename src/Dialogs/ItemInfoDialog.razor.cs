@@ -72,7 +72,7 @@ namespace CaltaBex.Dialogs
                 actions.AddAttribute(12, "Color", Color.Primary);
                 // Creating the callback with this as receiver makes Blazor re-render this
                 // component after Close runs.
-                actions.AddAttribute(13, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Action(Close)));
+                actions.AddAttribute(13, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, Close));
                 actions.AddAttribute(14, "ChildContent", (RenderFragment)(button => button.AddContent(15, "Close")));
                 actions.CloseComponent();
             }));

@@ -18,7 +18,7 @@ namespace CaltaBex.Pages
             builder.AddAttribute(3, "Height", "100%");
             builder.AddAttribute(4, "Width", "100%");
             builder.AddAttribute(5, "Outlined", false);
-            builder.AddAttribute(6, "Elevation", (object)0);
+            builder.AddAttribute(6, "Elevation", 0);
             builder.AddAttribute(7, "ChildContent", (RenderFragment)RenderContainer);
             builder.CloseComponent();
         }
@@ -26,7 +26,7 @@ namespace CaltaBex.Pages
         private void RenderContainer(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudContainer>(0);
-            builder.AddAttribute(1, "MaxWidth", (object)MaxWidth.ExtraLarge);
+            builder.AddAttribute(1, "MaxWidth", MaxWidth.ExtraLarge);
             builder.AddAttribute(2, "Style", "margin-bottom: 15px;");
             builder.AddAttribute(3, "ChildContent", (RenderFragment)(container =>
             {
@@ -41,12 +41,12 @@ namespace CaltaBex.Pages
         private void RenderGridItems(RenderTreeBuilder builder)
         {
             builder.OpenComponent<MudItem>(0);
-            builder.AddAttribute(1, "xs", (object)12);
+            builder.AddAttribute(1, "xs", 12);
             builder.AddAttribute(2, "ChildContent", (RenderFragment)RenderHeading);
             builder.CloseComponent();
 
             builder.OpenComponent<MudItem>(3);
-            builder.AddAttribute(4, "xs", (object)6);
+            builder.AddAttribute(4, "xs", 6);
             builder.AddAttribute(5, "ChildContent", (RenderFragment)(item =>
             {
                 item.OpenComponent<MudImage>(0);
@@ -58,7 +58,7 @@ namespace CaltaBex.Pages
             builder.CloseComponent();
 
             builder.OpenComponent<MudItem>(6);
-            builder.AddAttribute(7, "xs", (object)6);
+            builder.AddAttribute(7, "xs", 6);
             builder.AddAttribute(8, "ChildContent", (RenderFragment)RenderDescription);
             builder.CloseComponent();
         }
@@ -69,7 +69,7 @@ namespace CaltaBex.Pages
             builder.AddAttribute(1, "style", "width: 100%; text-align: center");
             builder.OpenComponent<MudText>(2);
             builder.AddAttribute(3, "Inline", true);
-            builder.AddAttribute(4, "Typo", (object)Typo.h6);
+            builder.AddAttribute(4, "Typo", Typo.h6);
             builder.AddAttribute(5, "Style", "color: #0071c1; font-size: 40px");
             builder.AddAttribute(6, "ChildContent", (RenderFragment)(text => text.AddContent(0, "Independent Pharmacies & Retail Chain Pharmacies")));
             builder.CloseComponent();

@@ -175,8 +175,8 @@ public class PaymentConfirmation : ComponentBase    {
 
                 content.OpenComponent<MudImage>(44);
                 content.AddAttribute(45, "Src", "Images/RenlaLixLogoIcon.png");
-                content.AddAttribute(46, "Height", (int?)175);
-                content.AddAttribute(47, "Width", (int?)175);
+                content.AddAttribute(46, "Height", 175);
+                content.AddAttribute(47, "Width", 175);
                 content.AddAttribute(48, "Style", "display: flex; margin: auto auto 40px;");
                 content.CloseComponent();
                 content.AddMarkupContent(49, "\n");

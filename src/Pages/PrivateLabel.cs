@@ -22,7 +22,7 @@ namespace CaltaBex.Pages
             __builder.AddAttribute(5, "Height", "100%");
             __builder.AddAttribute(6, "Width", "100%");
             __builder.AddAttribute(7, "Outlined", false);
-            __builder.AddAttribute(8, "Elevation", (int) 0);
+            __builder.AddAttribute(8, "Elevation", 0);
             __builder.AddAttribute(9, "ChildContent", (RenderFragment)((__builder2) =>
             {
                 __builder2.OpenComponent<MudContainer>(10);
@@ -35,7 +35,7 @@ namespace CaltaBex.Pages
                     __builder3.AddAttribute(16, "ChildContent", (RenderFragment)((__builder4) =>
                     {
                         __builder4.OpenComponent<MudItem>(17);
-                        __builder4.AddAttribute(18, "xs", (int)12);
+                        __builder4.AddAttribute(18, "xs", 12);
                         __builder4.AddAttribute(19, "ChildContent", (RenderFragment)((__builder5) =>
                         {
                             __builder5.OpenElement(20, "div");
@@ -56,7 +56,7 @@ namespace CaltaBex.Pages
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(28, "\n            \n            ");
                         __builder4.OpenComponent<MudItem>(29);
-                        __builder4.AddAttribute(30, "xs", (int)5);
+                        __builder4.AddAttribute(30, "xs", 5);
                         __builder4.AddAttribute(31, "ChildContent", (RenderFragment)((__builder5) =>
                         {
                             __builder5.OpenComponent<MudImage>(32);
@@ -69,7 +69,7 @@ namespace CaltaBex.Pages
                         __builder4.CloseComponent();
                         __builder4.AddMarkupContent(36, "\n            ");
                         __builder4.OpenComponent<MudItem>(37);
-                        __builder4.AddAttribute(38, "xs", (int)6);
+                        __builder4.AddAttribute(38, "xs", 6);
                         __builder4.AddAttribute(39, "ChildContent", (RenderFragment)((__builder5) =>
                         {
                             __builder5.OpenElement(40, "div");

@@ -137,7 +137,7 @@ namespace CaltaBex.Pages
             builder.AddAttribute(12, "ShowAddIcon", true);
             builder.AddAttribute(13, "IsNavBarSearch", false);
             builder.AddAttribute(14, "OnAddQuickItem",
-                EventCallback.Factory.Create<WebItem>(this, new Func<WebItem, Task>(AddToItemList)));
+                EventCallback.Factory.Create<WebItem>(this, AddToItemList));
             builder.CloseComponent();
 
             builder.AddMarkupContent(15, "\n            ");
@@ -158,7 +158,7 @@ namespace CaltaBex.Pages
             builder.AddAttribute(32, "Color", Color.Primary);
             builder.AddAttribute(33, "StartIcon", Icons.Material.Filled.Add);
             builder.AddAttribute(34, "OnClick",
-                EventCallback.Factory.Create<MouseEventArgs>(this, new Action(() => _quickOrderItems.Add(new QuickOrderItem()))));
+                EventCallback.Factory.Create<MouseEventArgs>(this, () => _quickOrderItems.Add(new QuickOrderItem())));
             builder.AddAttribute(35, "ChildContent", (RenderFragment)(text => text.AddContent(36, "Add Another Row")));
             builder.CloseComponent();
             builder.CloseElement();
@@ -174,7 +174,7 @@ namespace CaltaBex.Pages
             builder.AddAttribute(43, "Variant", Variant.Filled);
             builder.AddAttribute(44, "Color", Color.Secondary);
             builder.AddAttribute(45, "OnClick",
-                EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(AddToCart)));
+                EventCallback.Factory.Create<MouseEventArgs>(this, AddToCart));
             builder.AddAttribute(46, "ChildContent", (RenderFragment)(text => text.AddContent(47, "Add Items To Cart")));
             builder.CloseComponent();
 
@@ -185,7 +185,7 @@ namespace CaltaBex.Pages
             builder.AddAttribute(51, "Variant", Variant.Filled);
             builder.AddAttribute(52, "Color", Color.Tertiary);
             builder.AddAttribute(53, "OnClick",
-                EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(ClearList)));
+                EventCallback.Factory.Create<MouseEventArgs>(this, ClearList));
             builder.AddAttribute(54, "ChildContent", (RenderFragment)(text => text.AddContent(55, "Clear List")));
             builder.CloseComponent();
 

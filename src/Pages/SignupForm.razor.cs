@@ -130,7 +130,7 @@ public partial class SignupForm : ComponentBase
                 "documents/NewAccountApp.docx", null,
                 "Download our signup form and fill it out. Once completed fax to 1.555.010.0100"));
             AddItem(grid, 2, 6, item => AddOption(item, 0, "Option 2", "Signup online", Color.Primary, OnlineFormIcon,
-                null, new Func<Task>(SubmitForm),
+                null, SubmitForm,
                 "Continue to fillout your information with our online form"));
         });
         builder.CloseElement();
@@ -326,7 +326,7 @@ public partial class SignupForm : ComponentBase
         if (_stage != _maxStages && _stage != 1)
         {
             builder.OpenComponent<MudButton>(7);
-            builder.AddAttribute(8, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(SubmitForm)));
+            builder.AddAttribute(8, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, SubmitForm));
             builder.AddAttribute(9, "EndIcon", NextIcon);
             builder.AddAttribute(10, "IconColor", Color.Secondary);
             builder.AddAttribute(11, "Color", Color.Primary);
@@ -338,7 +338,7 @@ public partial class SignupForm : ComponentBase
         {
             builder.OpenComponent<MudButton>(14);
             builder.AddAttribute(15, "Style", "display: flex; justify-content: flex-end;");
-            builder.AddAttribute(16, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, new Func<Task>(SubmitForm)));
+            builder.AddAttribute(16, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, SubmitForm));
             builder.AddAttribute(17, "EndIcon", SubmitIcon);
             builder.AddAttribute(18, "IconColor", Color.Secondary);
             builder.AddAttribute(19, "Color", Color.Primary);

@@ -54,7 +54,7 @@ namespace CaltaBex.Pages
             builder.AddAttribute(171, "DarkBackground", true);
             builder.AddAttribute(172, "AutoClose", true);
             builder.AddAttribute(173, "Visible", IsVisible);
-            builder.AddAttribute(174, "VisibleChanged", EventCallback.Factory.Create<bool>(this, new Action<bool>(value => { IsVisible = value; })));
+            builder.AddAttribute(174, "VisibleChanged", EventCallback.Factory.Create<bool>(this, value => { IsVisible = value; }));
             builder.AddAttribute(175, "ChildContent", (RenderFragment)(overlay =>
             {
                 overlay.OpenElement(176, "div");
@@ -190,14 +190,14 @@ namespace CaltaBex.Pages
                     {
                         badge.OpenComponent<MudImage>(92);
                         badge.AddAttribute(93, "Style", "margin-bottom: 30px;");
-                        badge.AddAttribute(94, "Width", (int?)150);
+                        badge.AddAttribute(94, "Width", 150);
                         badge.AddAttribute(95, "Src", "Images/HDA.png");
                         badge.CloseComponent();
                         badge.AddMarkupContent(96, "\n                        ");
                         badge.AddMarkupContent(97, DistributorBadge);
                         badge.OpenComponent<MudImage>(98);
                         badge.AddAttribute(99, "Style", "margin-bottom: 30px;");
-                        badge.AddAttribute(100, "Width", (int?)150);
+                        badge.AddAttribute(100, "Width", 150);
                         badge.AddAttribute(101, "Src", "Images/NASPv2.jpg");
                         badge.CloseComponent();
                     }));

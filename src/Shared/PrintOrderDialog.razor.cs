@@ -40,9 +40,9 @@ public class PrintOrderDialog : ComponentBase
             __builder2.AddMarkupContent(11, "\n        ");
             __builder2.OpenComponent<MudButton>(12);
             __builder2.AddAttribute(13, "StartIcon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 4H5c-1.11 0-2 .9-2 2v12c0 1.1.89 2 2 2h4v-2H5V8h14v10h-4v2h4c1.1 0 2-.9 2-2V6c0-1.1-.89-2-2-2zm-7 6l-4 4h3v6h2v-6h3l-4-4z\"/>");
-            __builder2.AddAttribute(14, "Color", (object)Color.Primary);
-            __builder2.AddAttribute(15, "IconColor", (object)Color.Secondary);
-            __builder2.AddAttribute(16, "Variant", (object)Variant.Outlined);
+            __builder2.AddAttribute(14, "Color", Color.Primary);
+            __builder2.AddAttribute(15, "IconColor", Color.Secondary);
+            __builder2.AddAttribute(16, "Variant", Variant.Outlined);
             __builder2.AddAttribute(17, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, (MouseEventArgs __e) => Download()));
             __builder2.AddAttribute(18, "ChildContent", (RenderFragment)(__builder3 => {
                 __builder3.AddContent(19, "Open");

@@ -130,7 +130,7 @@ public class SaturdayShippingDialog : ComponentBase
             __builder2.CloseComponent();
             __builder2.AddMarkupContent(48, "\n\n        ");
             __builder2.OpenComponent<MudText>(49);
-            __builder2.AddAttribute(50, "Typo", (object)Typo.h6);
+            __builder2.AddAttribute(50, "Typo", Typo.h6);
             __builder2.AddAttribute(51, "ChildContent", (RenderFragment)(__builder3 => {
                 __builder3.AddContent(52, "Cannot Do Saturday Shipping Because: ");
             }
@@ -138,7 +138,7 @@ public class SaturdayShippingDialog : ComponentBase
             __builder2.CloseComponent();
             __builder2.AddMarkupContent(53, "\n        ");
             __builder2.OpenComponent<MudText>(54);
-            __builder2.AddAttribute(55, "Typo", (object)Typo.input);
+            __builder2.AddAttribute(55, "Typo", Typo.input);
             __builder2.AddAttribute(56, "ChildContent", (RenderFragment)(__builder3 => {
                 // The reason string is shown as given, in Typo.input styling. An empty reason
                 // leaves the heading above with nothing beneath it.
@@ -160,8 +160,8 @@ public class SaturdayShippingDialog : ComponentBase
             __builder2.OpenComponent<MudButton>(64);
             // The caller picks the submit button's colour. If the parameter is left unset, the
             // enum's default value is used.
-            __builder2.AddAttribute(65, "Color", (object)Color);
-            __builder2.AddAttribute(66, "Variant", (object)Variant.Filled);
+            __builder2.AddAttribute(65, "Color", Color);
+            __builder2.AddAttribute(66, "Variant", Variant.Filled);
             __builder2.AddAttribute(67, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, (MouseEventArgs __e) => Submit()));
             __builder2.AddAttribute(68, "ChildContent", (RenderFragment)(__builder3 => {
                 // The label comes entirely from ButtonText, so an unset value renders a button

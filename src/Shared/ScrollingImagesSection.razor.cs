@@ -54,12 +54,12 @@ public class ScrollingImagesSection : ComponentBase, IDisposable
                     __builder2.AddAttribute(11, "Src", FilePaths[imageIndex]);
                     __builder2.AddAttribute(12, "Width", ImageWidth);
                     __builder2.AddAttribute(13, "Fluid", false);
-                    __builder2.AddAttribute(14, "ObjectFit", (object)ObjectFit.Contain);
+                    __builder2.AddAttribute(14, "ObjectFit", ObjectFit.Contain);
                     __builder2.CloseComponent();
                 }
                 else {
                     __builder2.OpenComponent<MudImage>(15);
-                    __builder2.AddAttribute(16, "ObjectFit", (object)ObjectFit.Contain);
+                    __builder2.AddAttribute(16, "ObjectFit", ObjectFit.Contain);
                     __builder2.AddAttribute(17, "Fluid", false);
                     __builder2.AddAttribute(18, "Style", "position: relative;z-index: 1; overflow-x:clip; padding: 20px;");
                     __builder2.AddAttribute(19, "Src", FilePaths[imageIndex]);
