@@ -143,14 +143,14 @@ public class WebShoppingCartContainer
 
 	    foreach (var webCart in webCarts)
 	    {
-		    foreach (var x in webCart.Items)
+		    foreach (var item in webCart.Items)
 		    {
 			    requestList.Add(new CanPurchaseRequest
 			    {
-				    ItemCode = x.ItemCode,
+				    ItemCode = item.ItemCode,
 				    CustomerNo = WebAppState.SelectedCustomer.CustomerNo,
-				    QtyAdding = x.QuantityInCart,
-				    Price = x.DiscountMarkup1,
+				    QtyAdding = item.QuantityInCart,
+				    Price = item.DiscountMarkup1,
 				    Sender = "KeyStore",
 				    CartID = webCart.ShoppingCartHeaderID,
 				    Command = command
@@ -252,7 +252,7 @@ public class WebShoppingCartContainer
 				    responseMessage = response.AdjustmentReasons.LastOrDefault();
 			    }
 
-			    var errorReponse = $"Item: {itemToCheck.NormalizedDescription} Could Not Be Updated Because: {responseMessage}";
+			    var errorResponse = $"Item: {itemToCheck.NormalizedDescription} Could Not Be Updated Because: {responseMessage}";
 			    
 			    itemToCheck.QuantityAdding = 0;
 			    
@@ -269,7 +269,7 @@ public class WebShoppingCartContainer
 					    CartId = response.CartID,
 					    CartType = cartToCheck.ShoppingCartType,
 					    ItemCode = response.ItemCode,
-					    Reason = errorReponse,
+					    Reason = errorResponse,
 					    Severity = Severity.Warning
 				    });
 		    }
@@ -444,15 +444,14 @@ public class WebShoppingCartContainer
 	{
 		if (cart != null)
 		{
-			var cartExists = false;
-			cartExists = cart.Items.Any(i => i.ItemCode == item.ItemCode);
+			var itemInCart = cart.Items.Any(i => i.ItemCode == item.ItemCode);
 			if (item.QuantityAdding <= 0)
 			{
 				await DeleteItemFromCart(cart, item);
 				cart.Items.RemoveAll(i => i.ItemCode == item.ItemCode);
 				WebAppState.RefreshLayout();
 			}
-			else if(cartExists)
+			else if(itemInCart)
 			{
 				var quantity = cart.Items.FirstOrDefault(i => i.ItemCode == item.ItemCode).QuantityInCart;
 				if (command == "UPDATE")
@@ -532,8 +531,7 @@ public class WebShoppingCartContainer
 
 			foreach (var item in itemsToUpdate)
 			{
-				var quantity = item.WebItem.QuantityAdding;
-				item.WebCart.Items.FirstOrDefault(i => i.ItemCode == item.WebItem.ItemCode).QuantityInCart = quantity;
+				item.WebCart.Items.FirstOrDefault(i => i.ItemCode == item.WebItem.ItemCode).QuantityInCart = item.WebItem.QuantityAdding;
 			}
 
 			WebAppState.RefreshLayout();
@@ -681,12 +679,12 @@ public class WebShoppingCartContainer
 			var taxAmountForAllCarts = 0.0m;
 			
 			var stateCalc = new States();
-			var stateTax = stateCalc.GetStateByAbbreviation(WebAppState.SelectedCustomer.ShipToState.ToUpper());
-			if (stateTax is { IsStateTaxExempt: false })
+			var stateTaxInfo = stateCalc.GetStateByAbbreviation(WebAppState.SelectedCustomer.ShipToState.ToUpper());
+			if (stateTaxInfo is { IsStateTaxExempt: false })
 			{
 				foreach (var cart in WebAppState.ShoppingCartContainer.ShoppingCarts)
 				{
-					taxAmountForAllCarts += await GetStateTaxAmount(cart, stateTax.StateTaxAmount);
+					taxAmountForAllCarts += await GetStateTaxAmount(cart, stateTaxInfo.StateTaxAmount);
 				}
 			}
 			

@@ -15,7 +15,7 @@ public class ShoppingCartChangedDialog : ComponentBase
     [Parameter]
     public List<PurchaseResponseStatus> Responses { get; set; }
 
-    List<List<PurchaseResponseStatus>> cartTypes = new List<List<PurchaseResponseStatus>>();
+    List<List<PurchaseResponseStatus>> responsesByCartType = new List<List<PurchaseResponseStatus>>();
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -27,17 +27,17 @@ public class ShoppingCartChangedDialog : ComponentBase
             content.AddAttribute(4, "Style", "max-height: 500px; overflow-y: scroll; width: 100%");
             content.AddAttribute(5, "ChildContent", (RenderFragment)(container =>
             {
-                foreach (var cart in cartTypes)
+                foreach (var cartResponses in responsesByCartType)
                 {
                     container.OpenComponent<MudText>(6);
                     container.AddAttribute(7, "ChildContent", (RenderFragment)(text =>
                     {
-                        text.AddContent(8, cart.FirstOrDefault().CartType);
+                        text.AddContent(8, cartResponses.FirstOrDefault().CartType);
                     }));
                     container.CloseComponent();
 
                     container.OpenComponent<MudTable<PurchaseResponseStatus>>(9);
-                    container.AddAttribute(10, "Items", cart.Where(r => r.Severity == Severity.Warning));
+                    container.AddAttribute(10, "Items", cartResponses.Where(r => r.Severity == Severity.Warning));
                     container.AddAttribute(11, "Hover", true);
                     container.AddAttribute(12, "Style", "padding-left: 10px; padding-right: 10px; padding-top: 20px; margin-bottom: 75px;");
                     container.AddAttribute(13, "HeaderContent", (RenderFragment)(header =>
@@ -81,7 +81,7 @@ public class ShoppingCartChangedDialog : ComponentBase
 
     protected override async Task OnInitializedAsync()
     {
-        cartTypes = Responses.GroupBy(r => r.CartType)
+        responsesByCartType = Responses.GroupBy(r => r.CartType)
             .Select(grp => grp.ToList())
             .ToList();
     }

@@ -13,7 +13,7 @@ public class TutorialDialog : ComponentBase
     [Parameter]
     public string OpenPanel { get; set; }
 
-    private MudExpansionPanels ExpansionPanel { get; set; }
+    private MudExpansionPanels ExpansionPanels { get; set; }
 
     bool _searchOpen;
     bool _saturdayShippingPromotionOpen;
@@ -71,7 +71,7 @@ public class TutorialDialog : ComponentBase
                 }));
                 panels.CloseComponent();
             }));
-            content.AddComponentReferenceCapture(33, value => ExpansionPanel = (MudExpansionPanels)value);
+            content.AddComponentReferenceCapture(33, value => ExpansionPanels = (MudExpansionPanels)value);
             content.CloseComponent();
         }));
         builder.CloseComponent();
@@ -93,7 +93,7 @@ public class TutorialDialog : ComponentBase
             }
 
             StateHasChanged();
-            ExpansionPanel.UpdateAllAsync();
+            ExpansionPanels.UpdateAllAsync();
         }
     }
 

@@ -17,7 +17,7 @@ namespace CaltaBex.Pages
         [CascadingParameter] public WebAppState WebAppState { get; set; }
         [CascadingParameter] private Task<AuthenticationState> AuthenticationStateTask { get; set; }
         [Inject] private AuthorizedKeyApiHttpClient HttpClient { get; set; }
-        public List<StockNotifier> _stockNotifiers { get; set; } = new List<StockNotifier>();
+        public List<StockNotifier> StockNotifiers { get; set; } = new List<StockNotifier>();
         private bool _showOlderNotifications = false;
 
         private static readonly string[] _headers =
@@ -38,12 +38,12 @@ namespace CaltaBex.Pages
 
             }
 
-            _stockNotifiers = await HttpClient.GetStockNotifiersByCustomerNoAndWebLoginId(WebAppState.SelectedCustomer.CustomerNo, WebAppState.LoggedInUser.WebLoginID);
+            StockNotifiers = await HttpClient.GetStockNotifiersByCustomerNoAndWebLoginId(WebAppState.SelectedCustomer.CustomerNo, WebAppState.LoggedInUser.WebLoginID);
         }
 
         private async Task RemoveStockNotification(int id)
         {
-            _stockNotifiers.Remove(_stockNotifiers.FirstOrDefault(x => x.StockNotifierID == id));
+            StockNotifiers.Remove(StockNotifiers.FirstOrDefault(x => x.StockNotifierID == id));
             await HttpClient.RemoveStockNotification(id);
             this.StateHasChanged();
         }
@@ -58,7 +58,7 @@ namespace CaltaBex.Pages
             builder.OpenElement(3, "div");
             builder.AddAttribute(4, "style", "height:405px; overflow: auto");
 
-            var activeNotifiers = _stockNotifiers.Where(x => !x.IsMarkedDeleted);
+            var activeNotifiers = StockNotifiers.Where(x => !x.IsMarkedDeleted);
             var visibleNotifiers = _showOlderNotifications
                 ? activeNotifiers
                 : activeNotifiers.Where(x => x.DateAdded >= DateTime.Now.AddDays(-30));

@@ -269,10 +269,10 @@ namespace CaltaBex.Pages
         {
             isLoading = true;
             var invoiceIndex = _invoices.FindIndex(i => i.InvoiceNo == invoice.InvoiceNo);
-            var i = await HttpClient.GetInvoiceBodyHistory(invoice.CustomerNo, invoice.InvoiceNo, WebAppState.SelectedCustomer.PriceLevel);
+            var invoiceBody = await HttpClient.GetInvoiceBodyHistory(invoice.CustomerNo, invoice.InvoiceNo, WebAppState.SelectedCustomer.PriceLevel);
             if (_invoices[invoiceIndex] != null)
             {
-                _invoices[invoiceIndex].Items = i.Items;
+                _invoices[invoiceIndex].Items = invoiceBody.Items;
             }
 
             isLoading = false;
@@ -307,9 +307,9 @@ namespace CaltaBex.Pages
 
         private void ShowOpenOrderDetails(string salesOrderNo)
         {
-            if (_showOpenOrderDetails.TryGetValue(salesOrderNo, out var  exists))
+            if (_showOpenOrderDetails.TryGetValue(salesOrderNo, out var isShown))
             {
-                _showOpenOrderDetails[salesOrderNo] = !exists;
+                _showOpenOrderDetails[salesOrderNo] = !isShown;
             }
             else
             {

@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Web;
-using Async = System.Threading.Tasks;
 using System.Linq;
 
 namespace CaltaBex.Pages
@@ -20,7 +19,7 @@ namespace CaltaBex.Pages
 
         private IEnumerable<WebItem> shownWebCatalog;
 
-        private Dictionary<string, AddToCartButton> AddToCartButton = new();
+        private Dictionary<string, AddToCartButton> addToCartButtons = new();
 
         private int _totalWebItems;
 
@@ -42,7 +41,7 @@ namespace CaltaBex.Pages
 
         [Parameter, SupplyParameterFromQuery(Name = "category")] public string Category { get; set; }
 
-        protected override async Async.Task OnInitializedAsync()
+        protected override async Task OnInitializedAsync()
         {
             isLoading = true;
             StateHasChanged();
@@ -64,7 +63,7 @@ namespace CaltaBex.Pages
             }
         }
 
-        private async Async.Task SetWebCatalog()
+        private async Task SetWebCatalog()
         {
             if(string.IsNullOrWhiteSpace(ExactItemCode) && string.IsNullOrEmpty(Category))
             {
@@ -194,11 +193,11 @@ namespace CaltaBex.Pages
             }
         }
 
-        private async Async.Task KeyHitInQuantity(KeyboardEventArgs arg, WebItem item)
+        private async Task KeyHitInQuantity(KeyboardEventArgs arg, WebItem item)
         {
             if (arg.Key == "Enter")
             {
-                await AddToCartButton[item.ItemCode].AddItemFromEnterKey(item.ItemCode);
+                await addToCartButtons[item.ItemCode].AddItemFromEnterKey(item.ItemCode);
             }
         }
     }

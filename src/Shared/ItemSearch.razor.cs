@@ -175,7 +175,7 @@ public partial class ItemSearch
 
     private void OpenSearchTut()
     {
-        var maxWidth = new DialogOptions
+        var options = new DialogOptions
         {
             MaxWidth = MaxWidth.Medium,
             FullWidth = true
@@ -186,7 +186,7 @@ public partial class ItemSearch
             { "OpenPanel", "Search" }
         };
         
-        DialogService.Show<CaltaBex.Dialogs.TutorialDialog>("", parameters,maxWidth);
+        DialogService.Show<CaltaBex.Dialogs.TutorialDialog>("", parameters,options);
 
     }
 }

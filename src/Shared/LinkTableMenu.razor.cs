@@ -148,7 +148,7 @@ namespace CaltaBex.Shared
         /// <summary>
         /// Maps one link name to the string used as that link button's Href.
         /// </summary>
-        public delegate string ConvertLinkFunc(string linkNames);
+        public delegate string ConvertLinkFunc(string linkName);
     }
 
 

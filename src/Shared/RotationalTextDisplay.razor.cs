@@ -68,14 +68,14 @@ public partial class RotationalTextDisplay : IDisposable
             return;
         }
 
-        var currentIdx = _rotationalMessages.FindIndex(x => x.MessageHTML == _displayingMessage) + 1;
-        if (currentIdx >= _rotationalMessages.Count)
+        var nextIndex = _rotationalMessages.FindIndex(x => x.MessageHTML == _displayingMessage) + 1;
+        if (nextIndex >= _rotationalMessages.Count)
         {
             _displayingMessage = _rotationalMessages[0].MessageHTML;
         }
         else
         {
-            _displayingMessage = _rotationalMessages[currentIdx].MessageHTML;
+            _displayingMessage = _rotationalMessages[nextIndex].MessageHTML;
         }
 
         StateHasChanged();

@@ -50,7 +50,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
 
         public async Task<List<WebCustomer>> GetCustomersForWebUser(string email)
         {
-            List<WebCustomer> customerLogs = new List<WebCustomer>();
+            List<WebCustomer> customers = new List<WebCustomer>();
 
             try
             {
@@ -61,7 +61,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
                     Log.Error("Problem Calling Get Customers for Web User by email [{email}]", email);
                 }
 
-                customerLogs = await response.Content.ReadFromJsonAsync<List<WebCustomer>>();
+                customers = await response.Content.ReadFromJsonAsync<List<WebCustomer>>();
             }
             catch (Microsoft.AspNetCore.Components.WebAssembly.Authentication.AccessTokenNotAvailableException exception)
             {
@@ -73,7 +73,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
                 throw;
             }
 
-            return customerLogs;
+            return customers;
         }
 
         public async Task<List<ItemCacheRecord>> GetItemCache(bool specialtyCustomer)
@@ -1166,7 +1166,7 @@ namespace CaltaBex.Utilities.HttpClientCustomProvider
                 if (response.StatusCode != System.Net.HttpStatusCode.OK)
                 {
                     LogContext.PushProperty("Response", response, true);
-                    Log.Error("Problem Calling Validate Web Promo for PromoCode [{customerNo}] and ShoppingCartHeaderID [{shoppingCartHeaderID}]", promoCode, webCart.ShoppingCartHeaderID);
+                    Log.Error("Problem Calling Validate Web Promo for PromoCode [{promoCode}] and ShoppingCartHeaderID [{shoppingCartHeaderID}]", promoCode, webCart.ShoppingCartHeaderID);
                 }
             }
             catch (Microsoft.AspNetCore.Components.WebAssembly.Authentication.AccessTokenNotAvailableException exception)
