@@ -19,15 +19,8 @@ namespace CaltaBex.Shared
         /// Holds the very list object the caller passes in, so sorting it in place also reorders
         /// the caller's list.
         /// </summary>
-        private List<string> _linkNames;
         [Parameter]
-        public List<string> LinkNames
-        {
-            get => _linkNames; set
-            {
-                _linkNames = value;
-            }
-        }
+        public List<string> LinkNames { get; set; }
 
         /// <summary>
         /// Sorts once all parameters are set, so Sort applies whichever order the caller assigns them in.
@@ -37,7 +30,7 @@ namespace CaltaBex.Shared
         {
             if (Sort)
             {
-                _linkNames.Sort();
+                LinkNames.Sort();
             }
         }
 
